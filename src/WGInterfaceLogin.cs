@@ -646,7 +646,7 @@ public class WGInterfaceLogin : WGInterface
 			loading.IncrementBar();
 			Hashtable dreq = new Hashtable();
 			dreq.Add("ssid",manager.ssid);
-			manager.trans.CallTransaction(TransactType.GetAllMonsters,dreq,string.Empty);
+			manager.trans.CallTransaction(TransactType.GetAll,dreq,string.Empty);
 
 		}
 		else if(status == "ERR_SESSION_EXP"){
