@@ -437,7 +437,7 @@ namespace UnityEngine
 			int sp = line.IndexOf(' ');
 			string cmd = (sp < 0 ? line : line.Substring(0, sp)).ToLowerInvariant(), rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
 			sp = rest.IndexOf(' ');
-			string path = sp < 0 ? rest : rest.Substring(0, sp), arg = sp < 0 ? "" : rest.Substring(sp + 1).Trim();
+			string path = sp < 0 || cmd == "click" || cmd == "toggle" ? rest : rest.Substring(0, sp), arg = sp < 0 ? "" : rest.Substring(sp + 1).Trim();
 			string err = null;
 			GameObject go = null;
 			if (cmd == "click" || cmd == "type" || cmd == "choose" || cmd == "slide" || cmd == "toggle" || cmd == "drag")
