@@ -43,8 +43,6 @@ namespace Facebook
 			if (callback != null) callback(result);
 		}
 
-		public static void Logout() { IsLoggedIn = false; UserId = ""; }
-
 		// e.g. API("/me/photos", HttpMethod.POST, cb, form) with form {"message": ..., "image": ...}
 		public static void API(string query, HttpMethod method, FacebookDelegate callback, Dictionary<string, string> formData = null)
 		{

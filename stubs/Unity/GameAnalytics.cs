@@ -18,7 +18,6 @@ public class GA_API
 public class GA_Design
 {
 	public void NewEvent(string eventName) { GA_Queue.Push("design " + eventName); }
-	public void NewEvent(string eventName, float eventValue) { GA_Queue.Push("design " + eventName + " = " + eventValue); }
 }
 
 public class GA_Error

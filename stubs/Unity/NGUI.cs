@@ -36,12 +36,6 @@ public class UISpriteData
 public class UIAtlas : MonoBehaviour
 {
 	public List<UISpriteData> spriteList = new List<UISpriteData>();
-
-	public UISpriteData GetSprite(string name)
-	{
-		foreach (UISpriteData s in spriteList) if (s.name == name) return s;
-		return null;
-	}
 }
 
 public class UISprite : UIWidget

@@ -11,8 +11,6 @@ public abstract class UITweener : MonoBehaviour, IPending
 	float mFactor, mWait;
 	bool mForward = true, mStarted;
 
-	public float tweenFactor { get { return mFactor; } }
-
 	protected virtual void Awake() { enabled = false; }
 
 	public void Play() { Play(true); }

@@ -21,14 +21,12 @@ namespace Reign
 	public class InAppPurchaseDesc
 	{
 		public InAppPurchaseID[] InAppIDs = new InAppPurchaseID[0];
-		public bool TestMode;
 	}
 
 	// the store connection Init gives
 	public class InAppPurchaseAPI
 	{
 		public readonly InAppPurchaseID[] InAppIDs;
-		public readonly bool TestMode;
 
 		internal InAppPurchaseAPI(InAppPurchaseDesc desc)
 		{
@@ -36,7 +34,6 @@ namespace Reign
 			if (desc != null && desc.InAppIDs != null)
 				foreach (InAppPurchaseID id in desc.InAppIDs) if (id != null && !string.IsNullOrEmpty(id.ID)) ids.Add(id);
 			InAppIDs = ids.ToArray();
-			TestMode = desc != null && desc.TestMode;
 		}
 
 		// asks the billing to buy inAppID; the callback gets (inAppID, receipt or null, paid)

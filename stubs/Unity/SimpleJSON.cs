@@ -30,7 +30,6 @@ namespace SimpleJSON
 		public virtual int Count { get { return 0; } }
 		public virtual void Add(string aKey, JSONNode aItem) { }
 		public void Add(JSONNode aItem) { Add(null, aItem); }
-		public virtual JSONNode Remove(string aKey) { return null; }
 		public virtual IEnumerable<JSONNode> Childs { get { yield break; } }
 		internal virtual void Assign(string aValue, bool aQuoted) { }
 
@@ -66,7 +65,6 @@ namespace SimpleJSON
 			set { Assign(value ? "true" : "false", false); }
 		}
 		public JSONArray AsArray { get { return this as JSONArray; } }
-		public JSONClass AsObject { get { return this as JSONClass; } }
 
 		public static implicit operator JSONNode(string s) { return new JSONData(s); }
 		public static implicit operator string(JSONNode d) { return (d == null) ? null : d.Value; }
@@ -229,13 +227,6 @@ namespace SimpleJSON
 		}
 		public override int Count { get { return m_Dict.Count; } }
 		public override void Add(string aKey, JSONNode aItem) { m_Dict[aKey ?? Guid.NewGuid().ToString()] = aItem; }
-		public override JSONNode Remove(string aKey)
-		{
-			JSONNode n;
-			if (!m_Dict.TryGetValue(aKey, out n)) return null;
-			m_Dict.Remove(aKey);
-			return n;
-		}
 		public IEnumerable<string> Keys { get { return m_Dict.Keys; } }
 		public override IEnumerable<JSONNode> Childs { get { return m_Dict.Values; } }
 		public override string ToString()
@@ -255,9 +246,6 @@ namespace SimpleJSON
 
 		public JSONData(string aData) : this(aData, true) { }
 		internal JSONData(string aData, bool aQuoted) { m_Data = aData ?? ""; m_Quoted = aQuoted; }
-		public JSONData(int aData) : this("", false) { AsInt = aData; }
-		public JSONData(float aData) : this("", false) { AsFloat = aData; }
-		public JSONData(bool aData) : this("", false) { AsBool = aData; }
 		public override string Value { get { return m_Data; } set { Assign(value, true); } }
 		internal override void Assign(string aValue, bool aQuoted) { m_Data = aValue ?? ""; m_Quoted = aQuoted; }
 		public override string ToString() { return m_Quoted ? "\"" + Escape(m_Data) + "\"" : m_Data; }
