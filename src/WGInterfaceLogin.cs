@@ -59,6 +59,7 @@ public class WGInterfaceLogin : WGInterface
 		UIEventListener.Get(buttonRegisterCancel.gameObject).onClick += ButtonRegisterCancelClicked;
 		UIEventListener.Get(buttonRecoverCancel.gameObject).onClick += ButtonRecoverCancelClicked;
 		UIEventListener.Get(buttonRecoverSubmit.gameObject).onClick += ButtonRecoverSubmitClicked;
+		UIEventListener.Get(buttonLogo.gameObject).onClick += delegate { ButtonLogoClicked(); };
 	}
 	
 	void Update(){
@@ -340,7 +341,6 @@ public class WGInterfaceLogin : WGInterface
 		dreq.Add("ssid",manager.ssid);
 		
 		manager.trans.CallTransaction(TransactType.SyncFile,dreq,string.Empty);
-		LoadIntoMap();
 
 	}
 

@@ -168,7 +168,7 @@ namespace UnityEngine
 		public float length;
 	}
 
-	// plays nothing; keeps what would play
+	// plays nothing; keeps what would play and logs each one-shot ("sound NAME")
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
@@ -179,8 +179,8 @@ namespace UnityEngine
 		public void Play() { playing = true; }
 		public void Stop() { playing = false; }
 		public void Pause() { playing = false; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) Runtime.Log("sound " + clip.name); }
 	}
 
 	public class AudioListener : Behaviour

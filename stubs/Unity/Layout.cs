@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -89,7 +90,7 @@ namespace UnityEngine
 			return go;
 		}
 
-		// PATH.Component.member = PATH [PATH ...] | value | null
+		// PATH.Component.member = PATH [PATH ...] | value | value|value|... | null
 		static void FieldLine(string line, Dictionary<string, GameObject> objs, HashSet<Tuple<Component, string>> done)
 		{
 			int eq = line.IndexOf('=');
@@ -120,6 +121,7 @@ namespace UnityEngine
 					foreach (string tok in tokens) items.Add(Resolve(tok, elem, objs));
 					set(Collection(mt, elem, items));
 				}
+				else if (elem != null) set(Collection(mt, elem, rhs.Split('|').Select(s => Parse(s.Trim(), elem)).ToList()));	// plain values split on |
 				else if (typeof(Object).IsAssignableFrom(mt)) set(Resolve(zip ? tokens[i] : tokens[0], mt, objs));
 				else if (mt == typeof(string)) set(zip ? tokens[i] : rhs.Trim('"'));
 				else set(Parse(zip ? tokens[i] : tokens[0], mt));

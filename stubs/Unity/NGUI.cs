@@ -18,7 +18,7 @@ public class UIWidget : MonoBehaviour
 		transform.localPosition = new Vector3(Mathf.Round(p.x), Mathf.Round(p.y), Mathf.Round(p.z));
 	}
 
-	internal string Shade() { return alpha < 1f ? " alpha " + alpha.ToString("0.##", CultureInfo.InvariantCulture) : ""; }
+	internal string Shade() { return (color.r + color.g + color.b == 0f ? " black" : "") + (alpha < 1f ? " alpha " + alpha.ToString("0.##", CultureInfo.InvariantCulture) : ""); }
 }
 
 public class UILabel : UIWidget
