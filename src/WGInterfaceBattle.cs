@@ -929,7 +929,8 @@ public class WGInterfaceBattle : WGInterface {
 	}
 	
 	public void OnContinueClicked(GameObject go){
-		if(!win){
+		int q = battleManager.qManager.activeQuest.QuestID;
+		if(!win && (q < 5 || q == 10)){
 			bname = "continue";
 			WGGuiPopupWarning.Create(true, "You have been defeated, do you wish to run the recommended team setup?","Continue","RunRecommendedTeam");
 		}else{
@@ -938,7 +939,7 @@ public class WGInterfaceBattle : WGInterface {
 	}
 	public void OnFBClicked(GameObject go){
 		go.SetActive(false);
-		GameObject.Find ("Facebook").GetComponent<EnigmaFB> ().SendPhoto ("My latest victory in " + manager.questDictionary[battleManager.qManager.activeQuest.QuestID].qname + ". Join the fun for free at https://community.example/game #warriors2");
+		GameObject.Find ("Facebook").GetComponent<EnigmaFB> ().SendPhoto ("My latest victory in " + (manager.battleMode == "QuickPlay" ? "the Daily Challenge" : manager.questDictionary[battleManager.qManager.activeQuest.QuestID].qname) + ". Join the fun for free at https://community.example/game #warriors2");
 	}
 	#endregion
 

@@ -61,7 +61,32 @@ public class WGInterfaceZoneMap : WGInterface
 				node.qName = quest.qname;
 			}
 			node.currentlyActive = !QuestDone(qid);
+			
+			//the node's label shows the quest and how far the player is in it
+			UILabel label = node.GetComponent<UILabel>();
+			if(label == null)
+				continue;
+			int num = 0, total = 0;
+			for(int k = 0; k < 3; k++)
+			{
+				int[] obj = Objective(quest, k);
+				num += Mathf.Min(obj[2], obj[3]);
+				total += obj[3];
+			}
+			label.text = quest.qname + (QuestDone(qid) ? " (complete)" : (total > 0 ? " " + num + "/" + total : ""));
 		}
+	}
+	
+	//an objective of the quest (type, id, the player's progress, total); no type means none
+	int[] Objective(WGQuestObject quest, int k)
+	{
+		string[] obj = quest.qData[8 + k].Split('_');
+		string[] progress = (manager.LoadQuest(quest.qid) ?? "0_0_0").Split('_');
+		int num = 0;
+		if(k < progress.Length)
+			int.TryParse(progress[k], out num);
+		int type = (int)System.Enum.Parse(typeof(WGQuestProgress.ObjectiveType), obj[0], true);
+		return new int[]{type, int.Parse(obj[1]), num, type == 0 ? 0 : int.Parse(obj[2])};
 	}
 	
 	static bool Flag(bool[] flags, int index)
@@ -101,20 +126,17 @@ public class WGInterfaceZoneMap : WGInterface
 		selectedQuest = WGQuest.Instance.gameObject.AddComponent<WGQuestProgress>();
 		selectedQuest.QuestID = quest.qid;
 		selectedQuest.ThisQuestType = quest.questType;
-		string[] progress = (manager.LoadQuest(quest.qid) ?? "0_0_0").Split('_');
 		
 		string[] texts = new string[3];
 		float[] values = new float[3];
 		int bars = 0;
 		for(int k = 0; k < 3; k++)
 		{
-			string[] obj = quest.qData[8 + k].Split('_');
-			WGQuestProgress.ObjectiveType type = (WGQuestProgress.ObjectiveType)System.Enum.Parse(typeof(WGQuestProgress.ObjectiveType), obj[0], true);
-			int id = int.Parse(obj[1]);
-			int total = int.Parse(obj[2]);
-			int num = 0;
-			if(k < progress.Length)
-				int.TryParse(progress[k], out num);
+			int[] obj = Objective(quest, k);
+			WGQuestProgress.ObjectiveType type = (WGQuestProgress.ObjectiveType)obj[0];
+			int id = obj[1];
+			int num = obj[2];
+			int total = obj[3];
 			string name = (type == WGQuestProgress.ObjectiveType.Round) ? "Rounds" : (manager.monsterNames.ContainsKey(id) ? manager.monsterNames[id] : "Enemy " + id);
 			selectedQuest.SetObjective(k + 1, type, id, num, total, name);
 			

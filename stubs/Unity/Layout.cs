@@ -170,6 +170,11 @@ namespace UnityEngine
 			s = s.Trim('"');
 			if (t.IsEnum) return Enum.Parse(t, s, true);
 			if (t == typeof(bool)) return bool.Parse(s);
+			if (t == typeof(Vector3))	// x,y[,z]
+			{
+				float[] v = Array.ConvertAll(s.Split(','), x => float.Parse(x, CultureInfo.InvariantCulture));
+				return new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0);
+			}
 			return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 		}
 

@@ -444,6 +444,7 @@ namespace UnityEngine
 			{
 				go = Resolve(path, out err);
 				if (go != null && !go.activeInHierarchy) err = path + " is not active";
+				else if (go != null && OffScreen(go)) err = path + " is off the screen";
 				if (err != null) return err;
 			}
 			switch (cmd)
@@ -605,6 +606,13 @@ namespace UnityEngine
 			return null;
 		}
 
+		// the scripts slide a panel away by a thousand units: what lies that far from the centre is off the screen
+		static bool OffScreen(GameObject go)
+		{
+			Vector3 p = go.transform.position;
+			return Math.Abs(p.x) >= 1000 || Math.Abs(p.y) >= 1000;
+		}
+
 		// the active objects of the scene as a tree, with what their widgets show
 		public static string ScreenText()
 		{
@@ -615,7 +623,7 @@ namespace UnityEngine
 		static List<string> Lines(GameObject go, int depth)
 		{
 			var l = new List<string>();
-			if (!go.activeInHierarchy) return l;
+			if (!go.activeInHierarchy || OffScreen(go)) return l;
 			var parts = new List<string>();
 			foreach (Component c in go.components.ToArray())
 			{
