@@ -58,7 +58,7 @@ public class MapBattleTests
 			string a = targets.Select(t => t + "/action").FirstOrDefault(p => { GameObject o = GameObject.Find(p); return o && o.collider.enabled; });
 			g.Do(attack && a != null ? "click " + a : "click skipButton");
 		}
-		Assert.True(Shown("resultsWindow"));
+		Assert.True(Shown("resultsWindow"), string.Join("\n", g.Errors) + g.Screen);
 	}
 
 	static List<string> CloseAwards(Game g)
