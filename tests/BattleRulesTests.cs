@@ -24,7 +24,11 @@ public class BattleRulesTests
 	static WGBattleManager bm { get { return WGBattleManager.Instance; } }
 	static string Log { get { return Game.Label("combatLog"); } }
 	static bool On(string path) { GameObject o = GameObject.Find(path); return o != null && o.collider.enabled; }
-	static string After(string line) { return Watch.seen[Watch.seen.LastIndexOf(line) + 1]; }
+	// the line the player saw next after each turn's opening of these fighters
+	static IEnumerable<(string who, string next)> Turns(IEnumerable<WGCharacters> side)
+	{
+		return Watch.seen.Zip(Watch.seen.Skip(1), (a, b) => (a.Replace(" prepares...", ""), b)).Where(p => side.Any(c => c.charname + " prepares..." == p.Item1 + " prepares..."));
+	}
 
 	// a new account's battle from the map: quest 1, or the boss node once that many bosses are beaten
 	static Game Battle(int bosses = -1, bool start = true)
@@ -56,6 +60,8 @@ public class BattleRulesTests
 		return c;
 	}
 
+	static UILabel ruleLog;
+
 	// the battle rules alone: the AI and the manager on an object that never wakes, the log a bare label
 	static WGBattleAI Rules(WGCharacters cur, WGCharacters foe, WGCharacters ally)
 	{
@@ -64,7 +70,7 @@ public class BattleRulesTests
 		WGBattleAI ai = go.AddComponent<WGBattleAI>();
 		ai.battleManager = go.AddComponent<WGBattleManager>();
 		ai.gui = go.AddComponent<WGInterfaceBattle>();
-		typeof(WGInterfaceBattle).GetField("combatLog", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ai.gui, new GameObject("combatLog").AddComponent<UILabel>());
+		typeof(WGInterfaceBattle).GetField("combatLog", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ai.gui, ruleLog = new GameObject("combatLog").AddComponent<UILabel>());
 		ai.battleManager.team1 = new List<WGCharacters> { cur, ally };
 		ai.battleManager.team2 = new List<WGCharacters> { foe };
 		ai.battleManager.currentChar = cur;
@@ -110,14 +116,14 @@ public class BattleRulesTests
 	{
 		using(Game g = Battle())
 		{
-			Watch.probe = () => Log + " " + Game.Find<UISprite>("Ally_2/Icon_8").alpha;
+			Watch.probe = () => Log + " " + Game.Find<UISprite>("Ally_" + (bm.currentChar.teampos + 1) + "/Icon_" + (bm.currentChar.prof == 1 ? 8 : 5)).alpha;
 			Play(g, c =>
 			{
 				for(int i = 0; i < 4; i++)
 					if(bm.team1[i].health > 0) Assert.Equal(WGLib.AidMatrix[c.prof - 1, bm.team1[i].prof - 1] == 1, On("Ally_" + (i + 1) + "/action"));
-				return c.prof == 1 ? "Ally_2/action" : "skipButton";
-			}, () => bm.team1[1].guarded);
-			Assert.Contains("Branis is now guarded! 1", Watch.seen);
+				return c.prof == 1 || c.prof == 11 ? "Ally_" + (c.teampos + 1) + "/action" : "skipButton";
+			}, () => bm.team1.Any(c => c.guarded || c.intercepted));
+			Assert.Contains(Watch.seen, l => l == "Dareth Sardor is now guarded! 1" || l == "Rosen is now protected! 1");
 		}
 	}
 
@@ -128,8 +134,7 @@ public class BattleRulesTests
 		{
 			Play(g, c => "skipButton", () => bm.roundnum == 3);
 			Assert.Equal("Round 3", Game.Label("RoundCounter"));
-			foreach(WGCharacters c in bm.team1.Where(c => Watch.seen.Contains(c.charname + " prepares...")))
-				Assert.Equal(c.charname + " waits...", After(c.charname + " prepares..."));
+			Assert.All(Turns(bm.team1), t => Assert.Equal(t.who + " waits...", t.next));
 		}
 	}
 
@@ -140,8 +145,8 @@ public class BattleRulesTests
 		{
 			Play(g, c => "skipButton", () => bm.roundnum == 3);
 			Regex acts = new Regex("is hit for|has been defeated|blocks!|evades!|stealths!|deflects!|was blocked|is now|is healed for");
-			foreach(WGCharacters c in bm.team2.Distinct())
-				Assert.Matches(acts, After(c.charname + " prepares..."));
+			Assert.Equal(8, Turns(bm.team2).Count());
+			Assert.All(Turns(bm.team2), t => Assert.Matches(acts, t.next));
 			Assert.True(bm.team1.Sum(c => c.health) < bm.team1.Sum(c => c.maxhealth));
 		}
 	}
@@ -175,6 +180,7 @@ public class BattleRulesTests
 			Assert.Equal("\n" + info, Game.Label("Info_4"));
 			WGCharacters hero = bm.currentChar = ScriptableObject.CreateInstance<WGCharacters>();
 			hero.charname = "Hero";
+			bm.targetChar = bm.team2[0];
 			for(hero.dmg_type = 1; hero.dmg_type <= 4; hero.dmg_type++)
 			{
 				bm.damage = 1000;
@@ -182,6 +188,7 @@ public class BattleRulesTests
 				Assert.Equal(hero.dmg_type == absorbs ? -1000 : 1000, bm.damage);
 			}
 			bm.targetChar = hero;
+			bm.damage = 1000;
 			bm.boss[0].OnAttack();
 			Assert.Equal(absorbs == 0 ? 1000 : 2000, bm.damage);
 		}
@@ -207,14 +214,15 @@ public class BattleRulesTests
 		using(Game g = Battle(1))
 		{
 			WGCharacters bors = bm.team2[0];
+			Predicate<string> fatal = l => l.Contains(" has been defeated! (") && int.Parse(Regex.Replace(l.Substring(l.IndexOf('(')), @"\D", "")) >= 30000;
 			Play(g, c =>
 			{
 				Assert.Equal((380 + 100 * bm.roundnum, false), (bors.str, bors.debuffed));
-				return c.prof == 1 && !Watch.seen.Any(l => l.Contains("enraged")) ? "Ally_1/action" : "Boss_1/action";
-			}, () => Watch.seen.Any(l => l.Contains("enraged")) && !bors.physicalaid);
-			int i = Watch.seen.IndexOf("Sir Bors is enraged by your cowardice!");
-			string blow = Watch.seen.Skip(i).First(l => l.Contains(" has been defeated! ("));
-			Assert.True(int.Parse(Regex.Match(blow, @"\(([\d,]+)\)").Groups[1].Value.Replace(",", "")) >= 30000, blow);
+				bool aid = c.prof == 8 || c.prof == 1 && !c.guarded || c.prof == 11 && !c.intercepted;
+				return aid && !bors.physicalaid ? "Ally_" + (c.teampos + 1) + "/action" : "Boss_1/action";
+			}, () => Watch.seen.Exists(fatal));
+			int enraged = Watch.seen.IndexOf("Sir Bors is enraged by your cowardice!");
+			Assert.True(enraged >= 0 && Watch.seen.FindIndex(fatal) > enraged);
 		}
 	}
 
@@ -264,14 +272,14 @@ public class BattleRulesTests
 			WGBattleAI ai = Rules(Fighter(r, 1), null, Fighter(a, 1));
 			ai.battleManager.team1[1].guarded = true;
 			Assert.False(ai.Aid(1));
-			Assert.Equal(line, Game.Label("combatLog"));
+			Assert.Equal(line, ruleLog.text);
 		}
 		WGBattleAI heal = Rules(Fighter(8, 1), null, Fighter(2, 1));
 		WGCharacters hurt = heal.battleManager.team1[1];
 		hurt.health = 9000;
 		hurt.injured = hurt.stunned = true;
 		Assert.True(heal.Aid(1));
-		Assert.Equal((10000 - 9000 >= heal.battleManager.heal, false, false), (hurt.health == 9000 + heal.battleManager.heal, hurt.injured, hurt.stunned));
+		Assert.Equal((10000, 1000, false, false), (hurt.health, heal.battleManager.heal, hurt.injured, hurt.stunned));
 		hurt.health = 0;
 		Assert.False(heal.Aid(1));
 	}
@@ -286,7 +294,7 @@ public class BattleRulesTests
 			f.SetValue(foe, true);
 			WGBattleAI ai = Rules(Fighter(prof, 1), foe, null);
 			Assert.True(ai.Attack(0));
-			Assert.Equal((0, line, false), (ai.battleManager.damage, Game.Label("combatLog"), (bool)f.GetValue(foe)));
+			Assert.Equal((0, line, false), (ai.battleManager.damage, ruleLog.text, (bool)f.GetValue(foe)));
 			Assert.True(ai.Attack(0) && ai.battleManager.damage > 0);
 		}
 		WGBattleAI hit = Rules(Fighter(1, 1), Fighter(2, 2), null);
@@ -294,7 +302,7 @@ public class BattleRulesTests
 		hit.battleManager.currentChar.aid_dmg = 8000;
 		Assert.True(hit.Attack(0));
 		Assert.True(hit.battleManager.damage > 8000 && hit.battleManager.team2[0].injured && !hit.battleManager.currentChar.physicalaid);
-		Assert.Equal("Test has been defeated! (" + hit.battleManager.damage.ToString("n0") + ")", Game.Label("combatLog"));
+		Assert.Equal("Test has been defeated! (" + hit.battleManager.damage.ToString("n0") + ")", ruleLog.text);
 		WGBattleAI spell = Rules(Fighter(7, 1), Fighter(2, 2), null);
 		spell.battleManager.team2[0].maxhealth = 50000;
 		spell.Attack(0);
@@ -307,7 +315,10 @@ public class BattleRulesTests
 	public void AWinIsReportedWithTheQuestResultsAndEnemiesSignedBySec()
 	{
 		List<NameValueCollection> sent = new List<NameValueCollection>();
-		int port = Game.server.Port + 1;
+		System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
 		HttpListener http = new HttpListener();
 		http.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		http.Start();

@@ -23,6 +23,7 @@ public class MenuTests
 
 	static void BackToMenu(Game g) { g.manager.LoadScene("WG_Scene_Menu"); Runtime.Idle(); }
 	static string Shown(IEnumerable<string> names, string format) { return string.Join(",", names.Where(n => GameObject.Find(string.Format(format, n)) != null)); }
+	static int Mutes(Game g) { return g.Screen.Split('\n').Count(l => l.Contains("InterfaceMuteButton")); }
 	static string Page() { return Shown(Enumerable.Range(1, 15).Select(i => i.ToString()), "Interface/Page_{0}"); }
 
 	[Fact]
@@ -242,10 +243,11 @@ public class MenuTests
 					Assert.DoesNotContain("muteButton", g.Screen.ToLower());
 					continue;
 				}
-				Assert.Equal(muted, g.Screen.Contains("InterfaceMuteButton"));
+				int shown = Mutes(g);	// the team screen's search panel brings a second pair
+				Assert.Equal(muted, shown > 0);
 				g.Do(muted ? "click Interface/InterfaceMuteButton" : "click Interface/InterfaceUnmuteButton");
 				muted = !muted;
-				Assert.Equal(muted, g.Screen.Contains("InterfaceMuteButton"));
+				Assert.Equal(shown + (muted ? 1 : -1), Mutes(g));
 				Assert.Equal(muted ? 0f : 1f, AudioListener.volume);
 			}
 		}
