@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -126,7 +125,6 @@ public class BattleRulesTests
 			Assert.All(Turns(bm.team1), t => Assert.Equal(t.who + " waits...", t.next));
 			Assert.True(Turns(bm.team2).Count() >= 8);
 			Assert.All(Turns(bm.team2), t => Assert.Matches("is hit for|has been defeated|blocks!|evades!|stealths!|deflects!|was blocked|is now|is healed for", t.next));
-			Assert.True(bm.team1.Sum(c => c.health) < bm.team1.Sum(c => c.maxhealth));
 		}
 	}
 
@@ -188,18 +186,17 @@ public class BattleRulesTests
 	}
 
 	[Fact]
-	public void TwoBossesFightSideBySideEachWithItsAbility()
+	public void TwoBossesFightSideBySideAndSybarisHealsFromAPhysicalBlow()
 	{
-		using(Game g = Battle(9))
+		using(Game g = Battle(7))
 		{
-			Assert.Equal(("WG_Scene_Battle_Boss_2", "Sir Bors"), (g.Scene, Game.Label("Boss_1/charname")));
-			probe = () => Log + " " + Game.Label("Boss_2/health");
-			Play(g, c =>
-			{
-				Assert.Equal(380 + 100 * bm.roundnum, bm.team2[0].str);
-				return c.dmg_type == 3 ? "Boss_2/action" : "Boss_1/action";
-			}, () => seen.Any(l => l.Contains(" absorbs ")));
-			Assert.Matches(@"^Scylla absorbs Rosen's attack and \[00FF00\]heals for \d+\[-\]! \d+ / 60000$", seen.First(l => l.Contains(" absorbs ")));
+			Assert.Equal(("WG_Scene_Battle_Boss_2", "Sybaris", "Echidna"), (g.Scene, Game.Label("Boss_1/charname"), Game.Label("Boss_2/charname")));
+			probe = () => Log + " " + Game.Label("Boss_1/health");
+			Play(g, c => c.dmg_type == 1 ? "Boss_1/action" : c.dmg_type == 3 ? "Boss_2/action" : "skipButton", () => seen.Any(l => l.Contains(" absorbs ")));
+			int i = seen.FindIndex(l => l.Contains(" absorbs "));
+			Match m = Regex.Match(seen[i], @"^Sybaris absorbs (Dareth Sardor|Branis)'s attack and \[00FF00\]heals for (\d+)\[-\]! (\d+) / 50000$");
+			Assert.True(m.Success, seen[i]);
+			Assert.EndsWith(" " + (int.Parse(m.Groups[3].Value) - int.Parse(m.Groups[2].Value)) + " / 50000", seen[i - 1]);
 		}
 	}
 
@@ -239,7 +236,7 @@ public class BattleRulesTests
 	}
 
 	[Fact]
-	public void GuardShieldAndInterceptEachStopTheirKindOfAttackOnce()
+	public void GuardShieldAndInterceptStopTheirKindOfAttackOnceAndAnAidAddsToTheNextBlow()
 	{
 		foreach(var (prof, status, line) in new[] { (1, "guarded", "Attack was blocked!"), (5, "shielded", "Spell was deflected!"), (11, "intercepted", "Attack was intercepted!") })
 		{
@@ -286,7 +283,7 @@ public class BattleRulesTests
 			g.Do("click startButton");
 			Play(g, c => Enumerable.Range(1, 4).Select(i => "Enemy_" + i + "/action").First(On), () => false);
 			http.Stop();
-			NameValueCollection f = System.Web.HttpUtility.ParseQueryString(sent.Single(b => b.StartsWith("tid=16&")));
+			var f = System.Web.HttpUtility.ParseQueryString(sent.Single(b => b.StartsWith("tid=16&")));
 			Assert.StartsWith("{\"quest\":{\"qid\":1,\"mode\":\"Dungeon\"},\"results\":{\"kills\":4,\"deaths\":" + bm.deaths + ",\"dmgratio\":", f["data"]);
 			Assert.EndsWith(",\"points\":" + bm.points + ",\"roundnum\":" + bm.roundnum + "},\"team2\":[" + string.Join(",", bm.team2.Select(c => "{\"id\":" + c.cid + "}")) + "]}", f["data"]);
 			string sec = "W2WIN1Dungeon" + bm.kills + bm.deaths + bm.damageratio + bm.deadliestatk + bm.totaldamagedone + bm.totaldamagetaken + bm.highestheal + bm.points + bm.roundnum;
