@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Facebook
 {
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { POST }
 
 	public delegate void InitDelegate();
 	public delegate void FacebookDelegate(FBResult result);
@@ -19,7 +19,6 @@ namespace Facebook
 	public static class FB
 	{
 		public static bool IsInitialized, IsLoggedIn;
-		public static string UserId = "";
 		// "METHOD query key=value ..." for every request that would have gone out
 		public static readonly List<string> posts = new List<string>();
 
@@ -36,7 +35,6 @@ namespace Facebook
 			else
 			{
 				IsLoggedIn = true;
-				UserId = "1000";
 				result.Text = "{\"is_logged_in\":true,\"user_id\":\"1000\"}";
 				Debug.Log("Facebook: signed in (" + scope + ")");
 			}

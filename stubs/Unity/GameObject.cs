@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		string objectName;
 		public string tag = "Untagged";
-		public int layer;
 		internal bool activeSelfValue = true;
 		internal bool asset, keep;
 		internal List<Component> components = new List<Component>();
@@ -16,10 +15,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
-		public GameObject(string name, params Type[] components) : this(name, false)
-		{
-			foreach (Type c in components) AddComponent(c);
-		}
 		internal GameObject(string name, bool detached)
 		{
 			objectName = name;
@@ -42,8 +37,7 @@ namespace UnityEngine
 				return p == null ? !asset : p.gameObject.activeInHierarchy;
 			}
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-		public bool CompareTag(string tag) { return this.tag == tag; }
+		public bool active { get { return activeInHierarchy; } }
 
 		public void SetActive(bool value)
 		{
@@ -83,47 +77,27 @@ namespace UnityEngine
 			foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components) if (c.GetType().Name == type && !c.destroyed) return c;
-			return null;
-		}
-		public T[] GetComponents<T>()
-		{
-			var l = new List<T>();
-			foreach (Component c in components) if (c is T && !c.destroyed) l.Add((T)(object)c);
-			return l.ToArray();
-		}
 		public T GetComponentInChildren<T>()
 		{
 			T[] all = GetComponentsInChildren<T>();
 			return all.Length > 0 ? all[0] : default(T);
 		}
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		public T[] GetComponentsInChildren<T>()
 		{
 			var l = new List<T>();
-			Collect(this, includeInactive, l);
+			Collect(this, l);
 			return l.ToArray();
 		}
-		static void Collect<T>(GameObject go, bool includeInactive, List<T> l)
+		static void Collect<T>(GameObject go, List<T> l)
 		{
-			if (!includeInactive && !go.activeInHierarchy) return;
+			if (!go.activeInHierarchy) return;
 			foreach (Component c in go.components) if (c is T && !c.destroyed) l.Add((T)(object)c);
-			foreach (Transform ch in go.t.children) Collect(ch.gameObject, includeInactive, l);
+			foreach (Transform ch in go.t.children) Collect(ch.gameObject, l);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { Runtime.Send(this, methodName, null, false, options, 0); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Runtime.Send(this, methodName, value, true, options, 0); }
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { Runtime.Send(this, methodName, null, false, options, 1); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { Runtime.Send(this, methodName, value, true, options, 1); }
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { Runtime.Send(this, methodName, null, false, options, -1); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { Runtime.Send(this, methodName, value, true, options, -1); }
 
 		// an active object by name, or by a path ("Stars/1"; "/Root/Child" from a root)
@@ -141,17 +115,10 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
+		public static GameObject FindWithTag(string tag)
 		{
 			foreach (GameObject go in Runtime.AllObjects(false)) if (go.tag == tag) return go;
 			return null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			var l = new List<GameObject>();
-			foreach (GameObject go in Runtime.AllObjects(false)) if (go.tag == tag) l.Add(go);
-			return l.ToArray();
 		}
 	}
 }

@@ -165,7 +165,7 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static object Parse(string s, Type t)
+		static object Parse(string s, Type t)
 		{
 			s = s.Trim('"');
 			if (t.IsEnum) return Enum.Parse(t, s, true);
@@ -239,12 +239,9 @@ namespace UnityEngine
 		// a button-like component also gets the sprite and collider an NGUI button has
 		static Component AddWidget(GameObject go, Type t)
 		{
-			bool button = false;
-			for (Type b = t; b != null; b = b.BaseType) button |= b.Name == "UIButton" || b.Name == "UIImageButton";
-			if (button)
+			if (typeof(UIButton).IsAssignableFrom(t))
 			{
-				Type sprite = Runtime.FindType("UISprite");
-				if (sprite != null && go.GetComponent(sprite) == null) go.AddComponent(sprite);
+				if (go.GetComponent<UISprite>() == null) go.AddComponent<UISprite>();
 				if (go.GetComponent<Collider>() == null) go.AddComponent<BoxCollider>();
 			}
 			return go.AddComponent(t);

@@ -104,7 +104,6 @@ public class UIPopupList : MonoBehaviour
 
 public class UISlider : MonoBehaviour
 {
-	public static UISlider current;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	[SerializeField] float mValue = 1f;
 
@@ -117,10 +116,7 @@ public class UISlider : MonoBehaviour
 			float v = Mathf.Clamp01(value);
 			if (v == mValue) return;
 			mValue = v;
-			UISlider prev = current;
-			current = this;
 			EventDelegate.Execute(onChange);
-			current = prev;
 		}
 	}
 	public float sliderValue { get { return value; } set { this.value = value; } }
@@ -155,25 +151,12 @@ public class UIToggle : MonoBehaviour
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-	public Arrangement arrangement;
-	public int maxPerLine;
-	public float cellWidth = 200f, cellHeight = 200f;
-	public bool hideInactive = true;
-
-	// lays the (active) children out in rows or columns of cells
+	// lays the active children out in a row of cells 200 wide
 	public void Reposition()
 	{
-		int x = 0, y = 0;
-		for (int i = 0; i < transform.childCount; i++)
-		{
-			Transform t = transform.GetChild(i);
-			if (hideInactive && !t.gameObject.activeSelf) continue;
-			float z = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * x, -cellHeight * y, z) : new Vector3(cellWidth * y, -cellHeight * x, z);
-			if (maxPerLine > 0 && ++x >= maxPerLine) { x = 0; y++; }
-			else if (maxPerLine <= 0) x++;
-		}
+		int x = 0;
+		foreach (Transform t in transform.children)
+			if (t.gameObject.activeSelf) t.localPosition = new Vector3(200f * x++, 0f, t.localPosition.z);
 	}
 }
 
@@ -181,7 +164,7 @@ public class UIPanel : MonoBehaviour { }
 
 public class UIRoot : MonoBehaviour
 {
-	public enum Scaling { PixelPerfect, FixedSize, FixedSizeOnMobiles }
+	public enum Scaling { PixelPerfect, FixedSizeOnMobiles }
 	public Scaling scalingStyle = Scaling.PixelPerfect;
 	public int manualHeight = 720;
 }
@@ -195,13 +178,10 @@ public class UICamera : MonoBehaviour
 public class UIEventListener : MonoBehaviour
 {
 	public delegate void VoidDelegate(GameObject go);
-	public delegate void BoolDelegate(GameObject go, bool state);
 
 	public VoidDelegate onClick;
-	public BoolDelegate onPress;
 
 	void OnClick() { if (onClick != null) onClick(gameObject); }
-	void OnPress(bool isPressed) { if (onPress != null) onPress(gameObject, isPressed); }
 
 	public static UIEventListener Get(GameObject go)
 	{
@@ -216,27 +196,16 @@ public class EventDelegate
 	public delegate void Callback();
 	Callback mCallback;
 
-	public EventDelegate(Callback callback) { mCallback = callback; }
-
-	public bool Execute()
+	public static void Add(List<EventDelegate> list, Callback callback)
 	{
-		if (mCallback == null) return false;
-		mCallback();
-		return true;
-	}
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-	{
-		foreach (EventDelegate d in list) if (d.mCallback == callback) return d;
-		EventDelegate ed = new EventDelegate(callback);
-		list.Add(ed);
-		return ed;
+		foreach (EventDelegate d in list) if (d.mCallback == callback) return;
+		list.Add(new EventDelegate { mCallback = callback });
 	}
 
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
-		foreach (EventDelegate d in list.ToArray()) d.Execute();
+		foreach (EventDelegate d in list.ToArray()) if (d.mCallback != null) d.mCallback();
 	}
 }
 
@@ -251,9 +220,7 @@ public static class NGUITools
 			Transform t = go.transform;
 			t.parent = parent.transform;
 			t.localPosition = Vector3.zero;
-			t.localRotation = Quaternion.identity;
-			t.localScale = Vector3.one;
-			go.layer = parent.layer;
+			t.rotation = Quaternion.identity;
 		}
 		return go;
 	}
@@ -269,8 +236,8 @@ public static class NGUITools
 	static void Activate(Transform t)
 	{
 		t.gameObject.SetActive(true);
-		for (int i = 0; i < t.childCount; i++) if (t.GetChild(i).gameObject.activeSelf) return;
-		for (int i = 0; i < t.childCount; i++) Activate(t.GetChild(i));
+		foreach (Transform c in t.children) if (c.gameObject.activeSelf) return;
+		for (int i = 0; i < t.children.Count; i++) Activate(t.children[i]);
 	}
 
 	public static BoxCollider AddWidgetCollider(GameObject go)

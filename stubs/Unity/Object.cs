@@ -26,14 +26,6 @@ namespace UnityEngine
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object o = Instantiate(original);
-			Transform t = o is GameObject ? ((GameObject)o).transform : o is Component ? ((Component)o).transform : null;
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return o;
-		}
 		public static Object Instantiate(Object original)
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -57,7 +49,7 @@ namespace UnityEngine
 			copy.name = src.name + "(Clone)";
 			foreach (Object o in map.Values) if (o is Component && !(o is Transform)) CopyCollections(o, map);
 			Runtime.building++;
-			try { copy.transform.SetParent(null); }
+			try { copy.transform.parent = null; }
 			finally { Runtime.building--; }
 			Runtime.Refresh(copy);
 			return copy;
@@ -66,10 +58,10 @@ namespace UnityEngine
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
 		{
 			var go = new GameObject(src.name, true);
-			go.tag = src.tag; go.layer = src.layer; go.activeSelfValue = src.activeSelfValue;
+			go.tag = src.tag; go.activeSelfValue = src.activeSelfValue;
 			map[src] = go; map[src.transform] = go.transform;
 			Transform t = go.transform, st = src.transform;
-			t.localPosition = st.localPosition; t.localRotation = st.localRotation; t.localScale = st.localScale;
+			t.localPosition = st.localPosition; t.rotation = st.rotation;
 			foreach (Component c in src.components)
 			{
 				if (c is Transform) continue;
@@ -126,26 +118,13 @@ namespace UnityEngine
 			GameObject go = target is Component ? ((Component)target).gameObject : target as GameObject;
 			if (go != null) go.transform.root.gameObject.keep = true;
 		}
-
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object FindObjectOfType(Type type)
-		{
-			foreach (GameObject go in Runtime.AllObjects(true))
-			{
-				if (type == typeof(GameObject)) return go;
-				Component c = go.GetComponent(type);
-				if (c != null) return c;
-			}
-			return null;
-		}
 	}
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-		public static ScriptableObject CreateInstance(Type type)
+		public static T CreateInstance<T>() where T : ScriptableObject
 		{
-			var o = (ScriptableObject)Activator.CreateInstance(type, true);
+			var o = (T)Activator.CreateInstance(typeof(T), true);
 			Runtime.InitSerialized(o);
 			return o;
 		}
@@ -156,31 +135,22 @@ namespace UnityEngine
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, WP8Player }
+	public enum RuntimePlatform { LinuxPlayer }
 
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Delete = 127,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319
-	}
-
-	public class YieldInstruction { }
+	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27 }
 
 	// simulated seconds
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
 	// a running coroutine; yielding it waits until it has finished
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal IEnumerator routine;
 		internal MonoBehaviour owner;
-		internal string method;
 		internal bool done;
 		internal object wait;
 		internal float resumeAt;
@@ -191,7 +161,5 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 }

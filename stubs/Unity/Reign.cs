@@ -5,14 +5,13 @@ using UnityEngine;
 
 namespace Reign
 {
-	public enum InAppPurchaseTypes { NonConsumable, Consumable }
+	public enum InAppPurchaseTypes { Consumable }
 
 	public class InAppPurchaseID
 	{
 		public string ID;
-		public InAppPurchaseTypes Type;
 
-		public InAppPurchaseID(string id, InAppPurchaseTypes type) { ID = id; Type = type; }
+		public InAppPurchaseID(string id, InAppPurchaseTypes type) { ID = id; }
 	}
 
 	public delegate void InAppPurchaseCreatedCallbackMethod(bool succeeded);

@@ -25,7 +25,7 @@ namespace UnityEngine
 				o = File.Exists(file + ".txt") ? new TextAsset { name = last, content = File.ReadAllText(file + ".txt") } : null;
 			else if (type == typeof(GameObject))
 				o = File.Exists(file + ".layout") ? Layout.Build(file + ".layout", true) : Blank(last);
-			else if (typeof(Texture).IsAssignableFrom(type)) o = new Texture2D(64, 64) { name = last };
+			else if (typeof(Texture).IsAssignableFrom(type)) o = new Texture2D { name = last };
 			else if (typeof(Object).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
 			{
 				o = (Object)Activator.CreateInstance(type, true);

@@ -17,12 +17,12 @@ namespace UnityEngine
 	public static class Runtime
 	{
 		public static List<string> log = new List<string>();
-		public static string origin, dataPath, gameRoot;
+		public static string origin, dataPath;
 		public const float step = 1f / 30f;
 		const float maxIdleSeconds = 300f;
 		const int settledRuns = 30;
 
-		internal static float time, levelTime;
+		internal static float time;
 		internal static int frame, building;
 		internal static string level = "", pendingLevel;
 		internal static bool quit;
@@ -39,7 +39,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				string r = gameRoot ?? Environment.GetEnvironmentVariable("GAME_ROOT");
+				string r = Environment.GetEnvironmentVariable("GAME_ROOT");
 				if (!string.IsNullOrEmpty(r)) return r;
 				if (foundRoot == null)
 					foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
@@ -172,7 +172,7 @@ namespace UnityEngine
 		}
 
 		// dir 0: the object, 1: it and its parents, -1: it and its children
-		internal static void Send(GameObject go, string name, object value, bool hasArg, SendMessageOptions options, int dir, Component only = null)
+		internal static void Send(GameObject go, string name, object value, bool hasArg, SendMessageOptions options, int dir)
 		{
 			if (go == null) return;
 			bool got = false;
@@ -182,7 +182,7 @@ namespace UnityEngine
 				if (!g.activeInHierarchy) continue;
 				foreach (Component c in g.components.ToArray())
 				{
-					if (c.destroyed || (only != null && c != only)) continue;
+					if (c.destroyed) continue;
 					MethodInfo m = FindMethod(c.GetType(), name, hasArg ? 1 : 0, value) ?? (hasArg ? FindMethod(c.GetType(), name, 0, null) : null);
 					if (m == null) continue;
 					got = true;
@@ -268,7 +268,7 @@ namespace UnityEngine
 		}
 
 		// ---------- coroutines ----------
-		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (mb.destroyed || !mb.gameObject.activeInHierarchy)
@@ -276,7 +276,7 @@ namespace UnityEngine
 				Log("ERROR Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { routine = routine, owner = mb, method = method };
+			var c = new Coroutine { routine = routine, owner = mb };
 			coroutines.Add(c);
 			Step(c);
 			return c;
@@ -296,7 +296,7 @@ namespace UnityEngine
 			catch (Exception e) { LogException(e); c.done = true; return; }
 			if (c.done) return;
 			object w = c.routine.Current;
-			if (w is IEnumerator) w = StartCoroutine(c.owner, (IEnumerator)w, null);
+			if (w is IEnumerator) w = StartCoroutine(c.owner, (IEnumerator)w);
 			if (w is WaitForSeconds) c.resumeAt = time + ((WaitForSeconds)w).seconds;
 			c.idleRuns = w == null ? c.idleRuns + 1 : 0;
 			c.wait = w;
@@ -348,7 +348,7 @@ namespace UnityEngine
 				{
 					mb.started = true;
 					object r = Call(mb, "Start");
-					if (r is IEnumerator) StartCoroutine(mb, (IEnumerator)r, "Start");
+					if (r is IEnumerator) StartCoroutine(mb, (IEnumerator)r);
 				}
 			foreach (MonoBehaviour mb in scripts) if (mb.started && Live(mb)) Call(mb, "Update");
 			foreach (Coroutine c in coroutines.ToArray())
@@ -375,7 +375,6 @@ namespace UnityEngine
 			foreach (GameObject go in roots.ToArray()) if (!go.keep) DestroyNow(go);
 			destroys.RemoveAll(d => d.Key.destroyed);
 			level = name;
-			levelTime = time;
 			Layout.Build(file, false);
 		}
 
@@ -400,7 +399,7 @@ namespace UnityEngine
 			Resources.cache.Clear();
 			lock (log) log.Clear();
 			logShown = logReported = 0;
-			time = levelTime = 0; frame = 0; quit = false; level = "";
+			time = 0; frame = 0; quit = false; level = "";
 			pendingLevel = scene;
 			LoadLevelNow();
 			Idle();
@@ -478,7 +477,7 @@ namespace UnityEngine
 					if (col != null && !col.enabled) return path + " is not clickable now";
 					Frame(() =>
 					{
-						SetLastHit(col);
+						UICamera.lastHit.collider = col;
 						go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 						go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 						go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
@@ -491,34 +490,41 @@ namespace UnityEngine
 					if (to == null) return err;
 					Frame(() =>
 					{
-						SetLastHit(go.GetComponent<Collider>());
+						UICamera.lastHit.collider = go.GetComponent<Collider>();
 						go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-						SetLastHit(to.GetComponent<Collider>());
+						UICamera.lastHit.collider = to.GetComponent<Collider>();
 						go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 					});
 					break;
 				}
-				case "type": case "choose":
+				case "type":
 				{
-					Component c = Widget(go, cmd == "type" ? "UIInput" : "UIPopupList");
-					if (c == null) return path + " has no " + (cmd == "type" ? "UIInput" : "UIPopupList");
-					Frame(() => SetMember(c, "value", arg));
+					UIInput c = go.GetComponent<UIInput>();
+					if (c == null) return path + " has no UIInput";
+					Frame(() => c.value = arg);
+					break;
+				}
+				case "choose":
+				{
+					UIPopupList c = go.GetComponent<UIPopupList>();
+					if (c == null) return path + " has no UIPopupList";
+					Frame(() => c.value = arg);
 					break;
 				}
 				case "slide":
 				{
-					Component c = Widget(go, "UISlider");
+					UISlider c = go.GetComponent<UISlider>();
 					float v;
 					if (c == null) return path + " has no UISlider";
 					if (!float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v)) return "slide PATH VALUE";
-					Frame(() => SetMember(c, "value", v));
+					Frame(() => c.value = v);
 					break;
 				}
 				case "toggle":
 				{
-					Component c = Widget(go, "UIToggle");
+					UIToggle c = go.GetComponent<UIToggle>();
 					if (c == null) return path + " has no UIToggle";
-					Frame(() => SetMember(c, "value", !(bool)GetMember(c, "value")));
+					Frame(() => c.value = !c.value);
 					break;
 				}
 				default: return "unknown command: " + cmd + "\n" + help;
@@ -534,53 +540,6 @@ namespace UnityEngine
 			lock (log) for (; logReported < log.Count; logReported++) if (log[logReported].StartsWith("ERROR")) sb.AppendLine(log[logReported]);
 			if (quit) return (sb + "bye").Trim();
 			return sb + ScreenText();
-		}
-
-		static Component Widget(GameObject go, string type)
-		{
-			foreach (Component c in go.components)
-				for (Type t = c.GetType(); t != null; t = t.BaseType) if (t.Name == type) return c;
-			return null;
-		}
-
-		static MemberInfo Member(Type type, string name, BindingFlags flags)
-		{
-			for (Type t = type; t != null; t = t.BaseType)
-			{
-				PropertyInfo p = t.GetProperty(name, flags | BindingFlags.DeclaredOnly);
-				if (p != null) return p;
-				FieldInfo f = t.GetField(name, flags | BindingFlags.DeclaredOnly);
-				if (f != null) return f;
-			}
-			return null;
-		}
-		static object GetMember(object o, string name)
-		{
-			MemberInfo m = Member(o.GetType(), name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			return m is PropertyInfo ? ((PropertyInfo)m).GetValue(o) : m is FieldInfo ? ((FieldInfo)m).GetValue(o) : null;
-		}
-		static void SetMember(object o, string name, object value)
-		{
-			BindingFlags flags = o is Type ? BindingFlags.Static : BindingFlags.Instance;
-			MemberInfo m = Member(o is Type ? (Type)o : o.GetType(), name, flags | BindingFlags.Public | BindingFlags.NonPublic);
-			object target = o is Type ? null : o;
-			if (m is PropertyInfo) ((PropertyInfo)m).SetValue(target, Convert(value, ((PropertyInfo)m).PropertyType));
-			else if (m is FieldInfo) ((FieldInfo)m).SetValue(target, Convert(value, ((FieldInfo)m).FieldType));
-		}
-		static object Convert(object v, Type t)
-		{
-			return v == null || t.IsInstanceOfType(v) ? v : v is string ? Layout.Parse((string)v, t) : System.Convert.ChangeType(v, t);
-		}
-
-		static void SetLastHit(Collider col)
-		{
-			Type cam = FindType("UICamera");
-			MemberInfo m = cam == null ? null : Member(cam, "lastHit", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-			if (m == null) return;
-			object hit = m is FieldInfo ? ((FieldInfo)m).GetValue(null) : ((PropertyInfo)m).GetValue(null);
-			if (hit == null) hit = Activator.CreateInstance(m is FieldInfo ? ((FieldInfo)m).FieldType : ((PropertyInfo)m).PropertyType);
-			SetMember(hit, "collider", col);
-			if (m is FieldInfo) ((FieldInfo)m).SetValue(null, hit); else ((PropertyInfo)m).SetValue(null, hit);
 		}
 
 		static string PathOf(GameObject go)

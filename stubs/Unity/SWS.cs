@@ -9,7 +9,7 @@ using UnityEngine;
 namespace Holoville.HOTween
 {
 	[Flags]
-	public enum Axis { None = 0, X = 2, Y = 4, Z = 8 }
+	public enum Axis { None = 0, Z = 8 }
 
 	// a run over simulated time: Step() applies the progress (0..1) reached at Time.time
 	public class Tweener

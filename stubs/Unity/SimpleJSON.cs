@@ -48,11 +48,6 @@ namespace SimpleJSON
 			get { float v; return float.TryParse(Value, NumberStyles.Float, inv, out v) ? v : 0f; }
 			set { Assign(value.ToString(inv), false); }
 		}
-		public double AsDouble
-		{
-			get { double v; return double.TryParse(Value, NumberStyles.Float, inv, out v) ? v : 0.0; }
-			set { Assign(value.ToString(inv), false); }
-		}
 		public bool AsBool
 		{
 			get

@@ -14,17 +14,14 @@ namespace UnityEngine
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 	}
 
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		internal readonly Task task;
 		string body, err;
-		public readonly string url;
 
-		public WWW(string url) : this(url, (WWWForm)null) { }
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			string target = Redirect(url);
 			task = Run(() => form == null ? client.GetAsync(target) : client.PostAsync(target, new FormUrlEncodedContent(form.fields)));
 			Runtime.requests.Add(this);
@@ -54,11 +51,8 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return task.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get { Finish(); return err; } }
 		public string text { get { Finish(); return body ?? ""; } }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 		void Finish() { if (!task.IsCompleted) task.Wait(); }
-		public void Dispose() { }
 	}
 }
