@@ -4,8 +4,8 @@ using System.Collections.Generic;
 //A zone of the world map: its quest, boss and special nodes, the quest panel and the amulets
 public class WGInterfaceZoneMap : WGInterface
 {
-	protected WGQuestProgress selectedQuest;
-	protected WGGuiQuestPanel questPanel;
+	WGQuestProgress selectedQuest;
+	WGGuiQuestPanel questPanel;
 	
 	protected void Start()
 	{
@@ -85,7 +85,7 @@ public class WGInterfaceZoneMap : WGInterface
 		int num = 0;
 		if(k < progress.Length)
 			int.TryParse(progress[k], out num);
-		int type = (int)System.Enum.Parse(typeof(WGQuestProgress.ObjectiveType), obj[0], true);
+		int type = int.Parse(obj[0]);
 		return new int[]{type, int.Parse(obj[1]), num, type == 0 ? 0 : int.Parse(obj[2])};
 	}
 	

@@ -33,8 +33,7 @@ public class WGSavedInfo : MonoBehaviour
 	{
 		for(int i = 0; i < questProgress.Length; i++)
 			questProgress[i] = "0_0_0";
-		if(File.Exists(FilePath()))
-			ReadFields(this, File.ReadAllLines(FilePath()));
+		ReadFields(this, File.ReadAllLines(FilePath()));	//made only when the file is there
 	}
 	
 	public void Save()

@@ -24,7 +24,6 @@ public class WGSavedPrefsLoad
 	
 	public void Load()
 	{
-		data = new PrefsData();
 		if(File.Exists(FilePath()))
 			WGSavedInfo.ReadFields(data, File.ReadAllLines(FilePath()));
 	}

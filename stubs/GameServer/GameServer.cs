@@ -42,9 +42,7 @@ public class GameServer
 	static readonly string[] ClassNames = { "", "Guardian", "Gladiator", "Paladin", "Rogue", "Stormcaller", "Elementalist", "Mage", "Cleric", "Wizard", "Sorcerer", "Archer", "Ninja" };
 
 	public int Port { get; private set; }
-	public string Root { get; private set; }
 
-	HttpListener listener;
 	readonly object gate = new object();
 	readonly Random rng = new Random();
 	List<string[]> champs, monsters, world, store, iap, daily;
@@ -52,15 +50,13 @@ public class GameServer
 	readonly Dictionary<string, Account> users = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
 	readonly Dictionary<string, Account> sessions = new Dictionary<string, Account>();
 
-	/// <summary>port 0 picks a free one; root is the folder holding Resources/ (found when null).</summary>
-	public GameServer(int port = 0, string root = null)
+	//port 0 picks a free one
+	public GameServer(int port = 0)
 	{
 		Port = port;
-		Root = root ?? FindRoot();
-		string data = Path.Combine(Root, "stubs", "GameServer", "Data");
-		if(!Directory.Exists(data)) data = Path.Combine(AppContext.BaseDirectory, "Data");
-		champs = Rows(Path.Combine(Root, "Resources", "Files", "wechamps.txt"));
-		monsters = Rows(Path.Combine(Root, "Resources", "Files", "wenemies.txt"));
+		string root = FindRoot(), data = Path.Combine(root, "stubs", "GameServer", "Data");
+		champs = Rows(Path.Combine(root, "Resources", "Files", "wechamps.txt"));
+		monsters = Rows(Path.Combine(root, "Resources", "Files", "wenemies.txt"));
 		foreach(string[] q in Rows(Path.Combine(data, "quests.txt"))) quests[int.Parse(q[0])] = q;
 		world = Rows(Path.Combine(data, "world.txt"));
 		store = Rows(Path.Combine(data, "store.txt"));
@@ -92,26 +88,18 @@ public class GameServer
 			Port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
 		}
-		listener = new HttpListener();
+		HttpListener listener = new HttpListener();
 		listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
 		listener.Start();
-		Task.Run(Loop);
+		Task.Run(() => Loop(listener));
 	}
 
-	public void Stop()
+	async Task Loop(HttpListener listener)
 	{
-		if(listener == null) return;
-		listener.Close();
-		listener = null;
-	}
-
-	async Task Loop()
-	{
-		HttpListener l = listener;
-		while(l.IsListening)
+		while(listener.IsListening)
 		{
 			HttpListenerContext ctx;
-			try { ctx = await l.GetContextAsync(); } catch { return; }
+			try { ctx = await listener.GetContextAsync(); } catch { return; }
 			_ = Task.Run(() => Serve(ctx));
 		}
 	}
@@ -130,9 +118,7 @@ public class GameServer
 			else
 			{
 				string text = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
-				Dictionary<string, string> form = ParseForm(ctx.Request.Url.Query.TrimStart('?'));
-				foreach(var kv in ParseForm(text)) form[kv.Key] = kv.Value;
-				body = Encoding.UTF8.GetBytes(Call(int.Parse(m.Groups[1].Value), form));
+				body = Encoding.UTF8.GetBytes(Call(int.Parse(m.Groups[1].Value), ParseForm(text)));
 				ctx.Response.ContentType = "application/json";
 			}
 		}
@@ -163,7 +149,7 @@ public class GameServer
 		return form;
 	}
 
-	/// <summary>Runs one transaction as the HTTP front does and gives its JSON text.</summary>
+	//Runs one transaction as the HTTP front does and gives its JSON text
 	public string Call(int id, IDictionary<string, string> form)
 	{
 		JsonObject res;
@@ -321,10 +307,11 @@ public class GameServer
 			{
 				string[] p = iap.FirstOrDefault(x => x[3] == f("iap_id") || x[0] == f("item_id"));
 				if(p == null) return Status("ERR_INVALID_ITEM");
-				a.amulets += int.Parse(p[2]);
-				a.bought += int.Parse(p[2]);
+				int n = int.Parse(p[2]);
+				a.amulets += n;
+				a.bought += n;
 				JsonObject r = Ok("amulets", a.amulets);
-				r["added"] = int.Parse(p[2]);
+				r["added"] = n;
 				return r;
 			}
 			case 23: return Buy(a, JsonNode.Parse(f("sp")));
@@ -464,7 +451,7 @@ public class GameServer
 		}
 		a.amulets += earned;
 		JsonArray tp = new JsonArray();
-		foreach(int[] t in Trophies(a, res, true)) tp.Add(new JsonObject { ["id"] = t[0], ["level"] = t[1] });
+		foreach(int[] t in Trophies(a, res)) tp.Add(new JsonObject { ["id"] = t[0], ["level"] = t[1] });
 		JsonObject r = Ok("champ_roll", roll);
 		r["q_progress"] = new JsonObject { ["obj1"] = s.obj[0], ["obj2"] = s.obj[1], ["obj3"] = s.obj[2] };
 		r["amulets"] = earned;
@@ -499,8 +486,8 @@ public class GameServer
 		a.tProg[11] = a.quests.Count(kv => kv.Value.complete && kv.Key >= 1000);
 	}
 
-	/// <summary>Takes in a won battle's results (or null) and gives the trophies whose level rose: {id, level}.</summary>
-	List<int[]> Trophies(Account a, JsonNode res, bool won)
+	//Takes in a won battle's results (or null) and gives the trophies whose level rose: {id, level}
+	List<int[]> Trophies(Account a, JsonNode res)
 	{
 		if(res != null)
 		{
@@ -510,7 +497,7 @@ public class GameServer
 			a.tProg[6] = Math.Max(a.tProg[6], rounds);
 			a.tProg[8] = Math.Max(a.tProg[8], Num(res["points"]));
 			a.tProg[10] = Math.Max(a.tProg[10], Num(res["highestheal"]));
-			if(won && rounds > 0) a.tProg[5] = Math.Min(a.tProg[5], rounds);
+			if(rounds > 0) a.tProg[5] = Math.Min(a.tProg[5], rounds);
 		}
 		Recount(a);
 		List<int[]> up = new List<int[]>();
@@ -530,7 +517,7 @@ public class GameServer
 
 	JsonArray TrophiesJson(Account a)
 	{
-		Trophies(a, null, false);
+		Trophies(a, null);
 		JsonArray list = new JsonArray();
 		for(int t = 0; t < 13; t++) list.Add(new JsonObject { ["trophy_id"] = t, ["level"] = a.tLevel[t], ["progress"] = a.tProg[t] });
 		return new JsonArray(list);
@@ -580,7 +567,7 @@ public class GameServer
 		a.amulets += earned;
 		a.wins++;
 		a.tProg[9]++;
-		Trophies(a, data["results"], true);
+		Trophies(a, data["results"]);
 		JsonObject r = Ok("q_progress", new JsonArray(new JsonObject { ["obj1"] = a.daily[0], ["obj2"] = a.daily[1], ["obj3"] = a.daily[2] }));
 		r["amulets"] = earned;
 		return r;
@@ -608,7 +595,7 @@ public class GameServer
 			a.owned.Add(c);
 			got.Add(c.ToString());
 		}
-		Trophies(a, null, false);
+		Trophies(a, null);
 		JsonObject r = Ok("champions", Owned(a));
 		r["amulets"] = a.amulets;
 		r["pkg"] = new JsonObject { ["item"] = new JsonObject { ["item_id"] = int.Parse(item[0]), ["warriors"] = got } };
