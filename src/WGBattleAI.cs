@@ -321,6 +321,7 @@ public class WGBattleAI : MonoBehaviour
 
 			cur.mentalaid = false;
 			cur.physicalaid = false;
+			cur.aid_dmg = 0;
 
 			if(cur.teamnum == 1)
 				battleManager.dc_aided_flag = true;

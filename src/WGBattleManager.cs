@@ -268,12 +268,12 @@ public class WGBattleManager : MonoBehaviour
 				
 		for(int i = 0; i < numEnemies; i++)
 		{
-			avgEnemyLvl += team2[i].maxhealth/1000;
+			avgEnemyLvl += team2[i].maxhealth/1000f;
 			if(manager.battleMode == "Boss")
 				boss[i].OnBossInit();
 		}
 		
-		avgEnemyLvl /= 4;
+		avgEnemyLvl /= numEnemies;
 	}
 	
 	void Update()
@@ -723,11 +723,11 @@ public class WGBattleManager : MonoBehaviour
 							
 							manager.trans.CallTransaction(20, post_params, "");
 						}
-						
-						battleMusic.Stop();
-						
-						battleState = BattleState.FINISHED;
 					}
+					
+					battleMusic.Stop();
+					
+					battleState = BattleState.FINISHED;
 
 				break;
 				
@@ -1822,7 +1822,7 @@ public class WGBattleManager : MonoBehaviour
 			}
 		}
 		
-		kills = 4-t2count;
+		kills = numEnemies-t2count;
 		
 		if(alive1 && alive2)
 			return true;

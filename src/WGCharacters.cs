@@ -377,10 +377,12 @@ public class WGCharacters : ScriptableObject
         aur = int.Parse(mData[6]);
         spd = int.Parse(mData[7]);
         
+        generic = false;
         if (mData.Length >= 10 && mData[9] == "G")
         {
             generic = true;
-            armorid = int.Parse(mData[10]);
+            if (mData.Length > 10)
+                armorid = int.Parse(mData[10]);
             
             if (mData.Length > 11)
             {
@@ -393,6 +395,7 @@ public class WGCharacters : ScriptableObject
     
     private void LoadType()
     {
+        canstun = cansleep = candebuff = caninjure = false;
         switch (prof)
         {
             case 0: //commoner

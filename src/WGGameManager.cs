@@ -105,6 +105,7 @@ public class WGGameManager : MonoBehaviour
 		if(instance)
 		{
 			Destroy(gameObject);
+			return;
 		}
 		DontDestroyOnLoad(this);
 		
@@ -200,6 +201,7 @@ public class WGGameManager : MonoBehaviour
 	{	
 		savedPrefs.data.tBattle = tBattle;
 		savedPrefs.data.tMap = tMap;
+		savedPrefs.Save();
 	}
 	
 	public void ResetPlayerPreferences()
@@ -343,6 +345,7 @@ public class WGGameManager : MonoBehaviour
 	public void LoadAllCharacters()
 	{
 		charPool.Clear();
+		charDictionary.Clear();
 		TextAsset champ_data = Resources.Load ("Files/wechamps") as TextAsset;
 		string[] char_row = champ_data.text.Split("\n"[0]);
 		totalChampsInGame = char_row.Length;
@@ -637,7 +640,7 @@ public class WGGameManager : MonoBehaviour
 			}
 			else if(qid == 555)
 			{
-				mainlandBeat = true;
+				mainlandBeat = done;
 			}
 			else if(qid >= 1000)
 			{

@@ -30,6 +30,7 @@ public class WGGuiPopupWarning : MonoBehaviour
 		script.showYes = false;
 		script.text.text = text;
 		script.functionNo = string.Empty;
+		NGUITools.SetActive(script.yesButton.gameObject, script.showYes);
 		return script;
 	}
 	
@@ -39,6 +40,7 @@ public class WGGuiPopupWarning : MonoBehaviour
 		script.showYes = false;
 		script.text.text = text;
 		script.functionNo = functionName;
+		NGUITools.SetActive(script.yesButton.gameObject, script.showYes);
 		return script;
 	}
 	
@@ -49,6 +51,7 @@ public class WGGuiPopupWarning : MonoBehaviour
 		script.text.text = text;
 		script.functionNo = functionNameNo;
 		script.functionYes = functionNameYes;
+		NGUITools.SetActive(script.yesButton.gameObject, script.showYes);
 		return script;
 	}
 	

@@ -829,6 +829,7 @@ public class WGInterfaceBattle : WGInterface {
 		}else{
 			GA.API.Error.NewEvent(GA_Error.SeverityType.warning, resp);
 			GA_Queue.ForceSubmit();
+			loading.IncrementBar();
 		}
 	}
     public void GetQuestsFinished(JSONNode response){			
@@ -840,6 +841,7 @@ public class WGInterfaceBattle : WGInterface {
 		}else{
 			GA.API.Error.NewEvent(GA_Error.SeverityType.warning, resp);
 			GA_Queue.ForceSubmit();
+			loading.IncrementBar();
 		}
 	}
 	
@@ -855,6 +857,7 @@ public class WGInterfaceBattle : WGInterface {
 		{
 			GA.API.Error.NewEvent(GA_Error.SeverityType.warning, resp);
 			GA_Queue.ForceSubmit();
+			loading.IncrementBar();
 		}
 	}
 	
@@ -869,6 +872,7 @@ public class WGInterfaceBattle : WGInterface {
 		{
 			GA.API.Error.NewEvent(GA_Error.SeverityType.warning, resp);
 			GA_Queue.ForceSubmit();
+			loading.IncrementBar();
 		}
 	}
 	

@@ -58,6 +58,7 @@ public class WGInterfaceLeaders : WGInterface
         list.transform.FindChild("Leaders/Player_"+(i+1)).FindChild("Value_1").GetComponent<UILabel>().text = score;
       }else{
         list.transform.FindChild("Leaders/Player_"+(i+1)).GetComponent<UILabel>().text = string.Empty;
+        list.transform.FindChild("Leaders/Player_"+(i+1)).FindChild("Value_1").GetComponent<UILabel>().text = string.Empty;
       }
     }
   }

@@ -565,7 +565,7 @@ public class WGInterfaceLogin : WGInterface
 			#endif
 		}
 		
-		else if(status.Split(' ').Length==2){
+		else{
 			
 			string[] paramsstatus = status.Split(' ');
 			

@@ -64,7 +64,7 @@ public class WGInterfaceMenu : WGInterface
     }
     void Update()
     {
-        if (Input.GetKeyDown("escape") || Input.GetKeyDown(KeyCode.Backspace)) {
+        if ((Input.GetKeyDown("escape") || Input.GetKeyDown(KeyCode.Backspace)) && logoutButton.collider.enabled) {
             ShowConfirmationPanel();
         }
     }

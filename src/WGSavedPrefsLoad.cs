@@ -32,5 +32,8 @@ public class WGSavedPrefsLoad
 	{
 		Directory.CreateDirectory(Application.persistentDataPath);
 		File.WriteAllText(FilePath(), WGSavedInfo.WriteFields(data));
+		//the saved login is for this user alone, as in the device's own app storage
+		if(!System.OperatingSystem.IsWindows())
+			File.SetUnixFileMode(FilePath(), UnixFileMode.UserRead | UnixFileMode.UserWrite);
 	}
 }

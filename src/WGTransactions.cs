@@ -186,12 +186,12 @@ public class WGTransactions : MonoBehaviour{
 			Debug.Log (www.error + " on transaction: " + id.ToString());
 			GA.API.Error.NewEvent(GA_Error.SeverityType.error, "TransID:" + id.ToString() + " " + www.error);
 			GA_Queue.ForceSubmit();
-			obj.BroadcastMessage("TransactionErrorCallbackArr", SendMessageOptions.DontRequireReceiver);
+			if(obj != null) obj.BroadcastMessage("TransactionErrorCallbackArr", SendMessageOptions.DontRequireReceiver);
 			yield break;
 		}else{
 			Debug.Log(www.text);
 			ArrayList response = json.Decode(www.text) as ArrayList;
-	        obj.BroadcastMessage(callback,response, SendMessageOptions.DontRequireReceiver );
+	        if(obj != null) obj.BroadcastMessage(callback,response, SendMessageOptions.DontRequireReceiver );
 		}
 	}
 	
@@ -219,11 +219,11 @@ public class WGTransactions : MonoBehaviour{
 			Debug.Log (www.error + " on transaction: " + id.ToString());
 			GA.API.Error.NewEvent(GA_Error.SeverityType.error, "TransID:" + id.ToString() + " " + www.error);
 			GA_Queue.ForceSubmit();
-			obj.BroadcastMessage("TransactionErrorCallback", SendMessageOptions.DontRequireReceiver);
+			if(obj != null) obj.BroadcastMessage("TransactionErrorCallback", SendMessageOptions.DontRequireReceiver);
 			yield break;
 		} else {
 			SimpleJSON.JSONNode response = SimpleJSON.JSON.Parse(www.text);
-	        obj.BroadcastMessage(callback,response, SendMessageOptions.DontRequireReceiver );
+	        if(obj != null) obj.BroadcastMessage(callback,response, SendMessageOptions.DontRequireReceiver );
 		
 		}
 		

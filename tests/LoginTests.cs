@@ -58,6 +58,8 @@ public class LoginTests
 			Assert.Equal(user, Game.Find<UIInput>("Input_User").value);
 			Assert.Equal("secret1", Game.Find<UIInput>("Input_Pass").value);
 			Assert.Contains("username " + user + "\n", File.ReadAllText(Path.Combine(g.data, "prefs.txt")));
+			if(!OperatingSystem.IsWindows())
+				Assert.Equal(UnixFileMode.UserRead | UnixFileMode.UserWrite, File.GetUnixFileMode(Path.Combine(g.data, "prefs.txt")));
 			Game.server.Call(17, new Dictionary<string, string> { { "ssid", Ssid(user) }, { "spent", "7" } });
 			WGInterfaceLogin login = Game.Find<WGInterfaceLogin>("Interface");
 			g.Do("click Button_Login");
@@ -110,6 +112,7 @@ public class LoginTests
 			Assert.StartsWith("Password field and password confirmation do not match", Recover(mail, "newpass1", "newpass2", "rex"));
 			Assert.StartsWith("You have entered an invalid email", Recover("nomail", "newpass1", "newpass1", "rex"));
 			Assert.StartsWith("Please input a secret answer", Recover(mail, "newpass1", "newpass1", ""));
+			Assert.StartsWith("Invalid secret answer", Recover(mail, "newpass1", "newpass1", "rex!"));
 			Assert.Equal("Username and or email not found or incorrect.", Recover("other@mail.example", "newpass1", "newpass1", "rex"));
 			Assert.StartsWith("Your secret answer does not match", Recover(mail, "newpass1", "newpass1", "cat"));
 			Assert.Equal(Pet, Game.Label("recoverHint"));

@@ -158,6 +158,7 @@ public class MapBattleTests
 			Assert.Equal("WG_Scene_Map", g.Scene);
 			Assert.Equal("Joria Coren (complete)", Game.Label("Quest_1"));
 			Assert.Equal("Fenius Norada 0/2", Game.Label("Quest_2"));
+			Assert.False(g.manager.mainlandBeat || Shown("555-Ragnarok"));
 			Assert.Equal(Amulets(ssid).ToString(), Game.Label("WGGuiAmulet(Clone)"));
 			Assert.Equal(5, g.manager.ownedChampions.Count(o => o));
 			Assert.Empty(g.Errors);
@@ -251,6 +252,11 @@ public class MapBattleTests
 			g.Do("click confirmYes");
 			Assert.Equal("WG_Scene_Map", g.Scene);
 			Assert.Equal("95", Game.Label("WGGuiAmulet(Clone)"));
+			Start(g, "215-Tournament of Zanan");
+			g.manager.ssid = "expired";	//the session ends during the battle: the map loads all the same
+			g.Do("click forfeitButton");
+			g.Do("click confirmYes");
+			Assert.Equal("WG_Scene_Map", g.Scene);
 		}
 	}
 

@@ -97,6 +97,8 @@ public class MenuTests
 			int[] hms = Game.Label("dcTextTime").Split(" : ").Select(int.Parse).ToArray();
 			Assert.InRange((left - new TimeSpan(hms[0], hms[1], hms[2])).TotalSeconds, -5, 5);
 			Assert.Equal("btn_attack", Game.Find<UISprite>("dcFight").spriteName);
+			g.Do("key escape");
+			Assert.DoesNotContain("confirmPanel", g.Screen);
 			g.Do("click dcCancel");
 			Assert.DoesNotContain("dailyChallengePanel", g.Screen);
 			g.Do("click dailyButton");

@@ -196,7 +196,7 @@ public class GameServer
 			{
 				JsonArray qs = new JsonArray();
 				foreach(int qid in quests.Keys)
-					if(qid != 555 || State(a, qid).complete) qs.Add(QuestJson(a, qid));	//the client marks the mainland beaten on any 555 row here
+					qs.Add(QuestJson(a, qid));
 				return Ok("quests", qs);
 			}
 			case 7:
@@ -373,6 +373,7 @@ public class GameServer
 
 	JsonObject Recover(string user, string email, string secreta, string newpw)
 	{
+		if(!Regex.IsMatch(secreta, "^[A-Za-z0-9 ]{1,20}$")) return Status("ERR_INVALID_SECRETA");
 		if(!users.TryGetValue(user, out Account a)) return Status("ERR_NO_USER_FOUND");
 		if(!string.Equals(a.email, email, StringComparison.OrdinalIgnoreCase)) return Status("ERR_NO_EMAIL_MATCH");
 		if(!string.Equals(a.secreta.Trim(), secreta.Trim(), StringComparison.OrdinalIgnoreCase)) return Status("ERR_NO_SECRETA_MATCH " + a.secretq);
