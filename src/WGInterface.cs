@@ -138,7 +138,7 @@ public class WGInterface : MonoBehaviour
 		buy_amulets_prefab = NGUITools.AddChild(gameObject, buy_amulets_prefab);
 		amuletsButton = buy_amulets_prefab.GetComponent<UIButton>();
 		UIEventListener.Get(amuletsButton.gameObject).onClick += OnAmuletsBuyButtonClicked;
-		BoxCollider c= buy_amulets_prefab.GetComponent<BoxCollider>() as BoxCollider;
+		BoxCollider c= buy_amulets_prefab.GetComponent<BoxCollider>();
 		amuletsButton.transform.localPosition = new Vector3(400f-c.size.x/2, -240f+c.size.y/2, 0);
 	}
 	
