@@ -197,8 +197,7 @@ public class WGInterfaceTeam : WGInterface {
         {
             if (manager.ownedChampions[i] == true)
             {
-                WGCharacters curChar = (ScriptableObject.CreateInstance<WGCharacters>());
-                curChar = manager.LoadChar(i);
+                WGCharacters curChar = manager.LoadChar(i);
                 if (curChar != null)
                 {
                     ownedCharacters.Add(curChar);
@@ -206,8 +205,7 @@ public class WGInterfaceTeam : WGInterface {
                 }
 
             }
-            WGCharacters curChar2 = ScriptableObject.CreateInstance<WGCharacters>();
-            curChar2 = manager.LoadChar(i);
+            WGCharacters curChar2 = manager.LoadChar(i);
             if (curChar2 != null)
             {
                 shopCharacters.Add(curChar2);
