@@ -83,7 +83,6 @@ public class WGInterfaceTeam : WGInterface {
 
 
     // Use this for initialization
-	public WGInterfaceTeam() : base () {}
 	void Start () {
 
         searchPanel.SetActiveRecursively(true);
