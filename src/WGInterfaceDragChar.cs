@@ -57,9 +57,9 @@ public class WGInterfaceDragChar : MonoBehaviour {
                 string weppath =  character.wepatlas + character.wepsprite;
                 string armorpath =  character.armoratlas + character.armorsprite;  
 
-                slot.model.mainTexture =  (Texture)WGAtlasCreator.LoadTextureFromResource(classpath);
-                slot.weapon.mainTexture =  (Texture)WGAtlasCreator.LoadTextureFromResource(weppath);
-                slot.armor.mainTexture =  (Texture)WGAtlasCreator.LoadTextureFromResource(armorpath);
+                slot.model.mainTexture =  WGAtlasCreator.LoadTextureFromResource(classpath);
+                slot.weapon.mainTexture =  WGAtlasCreator.LoadTextureFromResource(weppath);
+                slot.armor.mainTexture =  WGAtlasCreator.LoadTextureFromResource(armorpath);
                 slot.charname.text = character.charname;
                 slot.prof.spriteName = "class"+character.prof;
 
