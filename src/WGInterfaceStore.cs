@@ -72,7 +72,7 @@ public class WGInterfaceStore : WGInterface {
 		if(res == "SUCCESS") {
 			storedata = data[0]["store"];
 			num_store_items = storedata.Count;
-			max_store_page = Mathf.CeilToInt(num_store_items/10f)-1;
+			max_store_page = Mathf.CeilToInt(num_store_items/(float)CONTAINER_SIZE)-1;
 			current_store_page = 0;
 			AssignItemToContainers();
 		}
