@@ -77,9 +77,7 @@ public class WGInterfaceIAP : WGInterface
 
         // get the IDs from the database and preload them in EnigmaIAP
 
-				int tempTilePos = 0;
-
-        for (int i = tempTilePos; i < CONTAINER_SIZE; i++)
+        for (int i = 0; i < CONTAINER_SIZE; i++)
         {
           if (storedata[i] !=  null)
           {
