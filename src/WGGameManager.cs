@@ -133,8 +133,7 @@ public class WGGameManager : MonoBehaviour
 		
 		for(int i = 0; i < 4; ++i)
 		{
-			WGCharacters gd = ScriptableObject.CreateInstance<WGCharacters>();
-			gd = LoadChar(-1);
+			WGCharacters gd = LoadChar(-1);
 			teamPool[i] = gd;
 		}
 		
