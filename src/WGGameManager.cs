@@ -537,11 +537,11 @@ public class WGGameManager : MonoBehaviour
 	
 	public void LoadCurrentTeamPoolOnline(JSONNode curr_team)
 	{
-		JSONNode wat = curr_team[0];
-		for(int i=1; i<=wat.Count; ++i)
+		JSONNode team = curr_team[0];
+		for(int i=1; i<=team.Count; ++i)
 		{
-			JSONNode wata = wat["slot"+i];
-			int id = wata["id"].AsInt;
+			JSONNode slot = team["slot"+i];
+			int id = slot["id"].AsInt;
 			teamPool[i-1] = LoadChar(id);
 		}
 	}
