@@ -560,18 +560,18 @@ public class WGGameManager : MonoBehaviour
 		mainlandBeat = false;
 		
 		//	the blob that we're looking for has type 1
-		int questBlobType = -1;
+		int questBlobIndex = -1;
 		
 		for(int i = 0; i < quest_prog.Count; ++i)
 		{
 			int typ = quest_prog[i]["type"].AsInt;
 			if(typ == 1)
 			{
-				questBlobType = i;
+				questBlobIndex = i;
 			}
 		}
 
-		JSONNode quests = quest_prog[questBlobType];
+		JSONNode quests = quest_prog[questBlobIndex];
 		JSONNode blob = quests["blob"];
 		
 		
