@@ -705,17 +705,17 @@ public class WGInterfaceBattle : WGInterface {
 			WGQuestProgress q = manager.qManager.activeQuest;
 			WGQuest qData = WGQuest.Instance;
 			
-			if((int)q.ObjectiveType1 != 0 && q.ObjectiveRequiredTotal1 != 0 && q.ObjectiveType1 != WGQuestProgress.ObjectiveType.Round){
+			if(q.ObjectiveType1 != WGQuestProgress.ObjectiveType.NONE && q.ObjectiveRequiredTotal1 != 0 && q.ObjectiveType1 != WGQuestProgress.ObjectiveType.Round){
 				resultsText[7].text = "Progress : " + "\n" + q.ObjectiveRequiredNum1 + "/" + q.ObjectiveRequiredTotal1 + " " + q.ObjectiveName1;
 				if(q.ObjectiveRequiredNum1 < q.ObjectiveRequiredTotal1)
 					isFinished = true;
 			}
-			if((int)q.ObjectiveType2 != 0 && q.ObjectiveRequiredTotal2 != 0){
+			if(q.ObjectiveType2 != WGQuestProgress.ObjectiveType.NONE && q.ObjectiveRequiredTotal2 != 0){
 				resultsText[7].text += "\n" + q.ObjectiveRequiredNum2 + "/" + q.ObjectiveRequiredTotal2 + " " + q.ObjectiveName2;
 				if(q.ObjectiveRequiredNum2 < q.ObjectiveRequiredTotal2)
 					isFinished = true;
 			}
-			if((int)q.ObjectiveType3 != 0 && q.ObjectiveRequiredTotal3 != 0){
+			if(q.ObjectiveType3 != WGQuestProgress.ObjectiveType.NONE && q.ObjectiveRequiredTotal3 != 0){
 				resultsText[7].text += "\n" + q.ObjectiveRequiredNum3 + "/" + q.ObjectiveRequiredTotal3 + " " + q.ObjectiveName3;
 				if(q.ObjectiveRequiredNum3 < q.ObjectiveRequiredTotal3)
 					isFinished = true;
