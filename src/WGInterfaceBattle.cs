@@ -700,7 +700,7 @@ public class WGInterfaceBattle : WGInterface {
 			resultsText[6].text = "" + battleManager.goldearned + " Amulets";			
 		}
 		
-		bool isFinished = false;
+		bool isUnfinished = false;
 		if(manager.battleMode == "Dungeon"){
 			WGQuestProgress q = manager.qManager.activeQuest;
 			WGQuest qData = WGQuest.Instance;
@@ -708,17 +708,17 @@ public class WGInterfaceBattle : WGInterface {
 			if(q.ObjectiveType1 != WGQuestProgress.ObjectiveType.NONE && q.ObjectiveRequiredTotal1 != 0 && q.ObjectiveType1 != WGQuestProgress.ObjectiveType.Round){
 				resultsText[7].text = "Progress : " + "\n" + q.ObjectiveRequiredNum1 + "/" + q.ObjectiveRequiredTotal1 + " " + q.ObjectiveName1;
 				if(q.ObjectiveRequiredNum1 < q.ObjectiveRequiredTotal1)
-					isFinished = true;
+					isUnfinished = true;
 			}
 			if(q.ObjectiveType2 != WGQuestProgress.ObjectiveType.NONE && q.ObjectiveRequiredTotal2 != 0){
 				resultsText[7].text += "\n" + q.ObjectiveRequiredNum2 + "/" + q.ObjectiveRequiredTotal2 + " " + q.ObjectiveName2;
 				if(q.ObjectiveRequiredNum2 < q.ObjectiveRequiredTotal2)
-					isFinished = true;
+					isUnfinished = true;
 			}
 			if(q.ObjectiveType3 != WGQuestProgress.ObjectiveType.NONE && q.ObjectiveRequiredTotal3 != 0){
 				resultsText[7].text += "\n" + q.ObjectiveRequiredNum3 + "/" + q.ObjectiveRequiredTotal3 + " " + q.ObjectiveName3;
 				if(q.ObjectiveRequiredNum3 < q.ObjectiveRequiredTotal3)
-					isFinished = true;
+					isUnfinished = true;
 			}
 			
 			if(q.ThisQuestType == WGQuestProgress.QuestType.Fame){
@@ -738,7 +738,7 @@ public class WGInterfaceBattle : WGInterface {
 					goal[i].numPerformed = goal[i].numRequired;
 				resultsText[7].text += "\n" + goal[i].numPerformed + "/" + goal[i].numRequired + " " + goal[i].GoalText();
 				if(goal[i].numPerformed < goal[i].numRequired)
-					isFinished = true;
+					isUnfinished = true;
 			}
 		}
 		
@@ -746,7 +746,7 @@ public class WGInterfaceBattle : WGInterface {
 		resultsWindow.SetActiveRecursively(true);
 		
 		
-		if(!isFinished) {
+		if(!isUnfinished) {
 			continueButton.gameObject.SetActiveRecursively(false);
 			GameObject.Find("ContinueTxt").SetActiveRecursively(false);
 		}
