@@ -954,41 +954,41 @@ public class WGInterfaceBattle : WGInterface {
 	}
 	private void RunRecommendedTeam(){
 		int q = battleManager.qManager.activeQuest.QuestID;
-		int[] prof = new int[4];
+		int[] champId = new int[4];
 		switch (q) {
 			case 1:	
-				prof[0] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Guardian"));
-				prof[1] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Gladiator"));
-				prof[2] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Cleric"));
-				prof[3] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Archer"));
+				champId[0] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Guardian"));
+				champId[1] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Gladiator"));
+				champId[2] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Cleric"));
+				champId[3] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Archer"));
 				break;
 			case 2:	
-				prof[0] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Elementalist"));
-				prof[1] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Rogue"));
-				prof[2] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Cleric"));
-				prof[3] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Archer"));
+				champId[0] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Elementalist"));
+				champId[1] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Rogue"));
+				champId[2] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Cleric"));
+				champId[3] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Archer"));
 				break;
 			case 3:	
-				prof[0] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Stormcaller"));
-				prof[1] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Guardian"));
-				prof[2] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Cleric"));
-				prof[3] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Archer"));
+				champId[0] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Stormcaller"));
+				champId[1] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Guardian"));
+				champId[2] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Cleric"));
+				champId[3] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Archer"));
 				break;
 			case 4:	
-				prof[0] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Archer"));
-				prof[1] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Rogue"));
-				prof[2] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Paladin"));
-				prof[3] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Gladiator"));
+				champId[0] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Archer"));
+				champId[1] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Rogue"));
+				champId[2] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Paladin"));
+				champId[3] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Gladiator"));
 				break;
         case 10: 
-				prof[0] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Ninja"));
-				prof[1] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Stormcaller"));
-				prof[2] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Cleric"));
-				prof[3] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Archer"));
+				champId[0] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Ninja"));
+				champId[1] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Stormcaller"));
+				champId[2] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Cleric"));
+				champId[3] = WGGameManager.Characters.FindChampion(1,WGLib.ClassNameToID("Archer"));
 				break;
 		}		
 		for(int i=0; i< 4; ++i){
-			manager.teamPool[i] = WGGameManager.Characters.GetChampion(prof[i]);
+			manager.teamPool[i] = WGGameManager.Characters.GetChampion(champId[i]);
 			
 			Hashtable parms = new Hashtable();
 			parms.Add ("ssid",manager.ssid);
