@@ -72,8 +72,8 @@ public class WGDailyChallenge : MonoBehaviour
             //resetTime gets a new quest measured in server time
             remainingTime = resetTime - currentTime;
     
-            string elapsedTime = string.Format("{0:00} : {1:00} : {2:00}", remainingTime.Hours, remainingTime.Minutes, remainingTime.Seconds);
-            dcTextTime.text = elapsedTime;
+            string remainingTimeText = string.Format("{0:00} : {1:00} : {2:00}", remainingTime.Hours, remainingTime.Minutes, remainingTime.Seconds);
+            dcTextTime.text = remainingTimeText;
             
             //if remainingTime is negative, the reset has occurred
             if (remainingTime < TimeSpan.Zero)
