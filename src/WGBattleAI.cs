@@ -1146,7 +1146,7 @@ public class WGBattleAI : MonoBehaviour
 					//first check for those below range, and if one of the targets is healer alive...
 					for(int i = 0; i < battleManager.numEnemies; i++)
 					{
-						if((battleManager.team2[i].health > 0) && (battleManager.team2[i].health <= 5000) &&
+						if((battleManager.team2[i].health > 0) && (battleManager.team2[i].health <= threshold) &&
 							 !battleManager.team2[i].guarded)
 							cond = true;
 					}
