@@ -382,7 +382,7 @@ public class WGBattleManager : MonoBehaviour
 						
 					gui.DisableButtons();
 					
-					if(selectedAction == 1)
+					if(selectedAction == WGBattleAI.ATTACK)
 					{
 						bool valid = ai.Attack(selectedIndex);
 						
@@ -428,7 +428,7 @@ public class WGBattleManager : MonoBehaviour
 						totaldamagedone += damage;
 						
 					}
-					else if(selectedAction == 2)
+					else if(selectedAction == WGBattleAI.AID)
 					{
 						
 						bool valid = ai.Aid(selectedIndex);
@@ -461,7 +461,7 @@ public class WGBattleManager : MonoBehaviour
 						
 						totaldamagetaken -= heal;
 					}
-					else if(selectedAction == 3)
+					else if(selectedAction == WGBattleAI.SKIP)
 					{
 						gui.UpdateLog(currentChar.charname + " waits...");
 					}
@@ -491,7 +491,7 @@ public class WGBattleManager : MonoBehaviour
 						}
 					}
 					
-					if(action == 1)
+					if(action == WGBattleAI.ATTACK)
 					{
 						targetChar.health -= damage;
 					}
@@ -513,12 +513,12 @@ public class WGBattleManager : MonoBehaviour
 						gui.t1_interface[targetChar.teampos].highlight.alpha = 0;
 					}
 					
-					if(action == 1)
+					if(action == WGBattleAI.ATTACK)
 					{
 						totaldamagetaken += damage;
 						MonoBehaviour.print("Damage Taken: " + totaldamagetaken + " - " + damage);
 					}
-					if(action == 2)
+					if(action == WGBattleAI.AID)
 					{
 						totaldamagedone -= heal;
 						MonoBehaviour.print("Damage Done: " + totaldamagedone + " - " + heal);
