@@ -895,7 +895,6 @@ public class WGBattleManager : MonoBehaviour
 	{
 		for(int i = 0; i < 4; i++)
 		{
-			team1[i] = ScriptableObject.CreateInstance<WGCharacters>();
 			team1[i] = manager.LoadChar(manager.teamPool[i].cid);
 			team1[i].teamnum = 1;
 			team1[i].teampos = i;
@@ -1221,7 +1220,6 @@ public class WGBattleManager : MonoBehaviour
 					
 					if(manager.charPool[r].used == false)
 					{
-						team2[i] = ScriptableObject.CreateInstance<WGCharacters>();
 						team2[i] = manager.LoadChar(r);
 												
 						need = false;
@@ -1381,7 +1379,6 @@ public class WGBattleManager : MonoBehaviour
 				{
 					r = UnityEngine.Random.Range(0,300);
 					
-					team2[i] = ScriptableObject.CreateInstance<WGCharacters>();
 					team2[i] = manager.LoadChar(r);
 					
 					//Legends are weak, increment stats to 'raise' their level
@@ -1482,7 +1479,6 @@ public class WGBattleManager : MonoBehaviour
 			{
 				r = UnityEngine.Random.Range(0,300);
 				
-				team1[i] = ScriptableObject.CreateInstance<WGCharacters>();
 				team1[i] = manager.LoadChar(r);
 				
 				if(team1[i].star == 3)
@@ -1556,7 +1552,6 @@ public class WGBattleManager : MonoBehaviour
 		{
 			team2[i].Reset();
 		
-			team2[i] = ScriptableObject.CreateInstance<WGCharacters>();
 			team2[i] = manager.LoadChar(cid[i]);
 			
 			team2[i].str += 200;
@@ -1714,7 +1709,6 @@ public class WGBattleManager : MonoBehaviour
 					do
 					{
 						int r = UnityEngine.Random.Range(0,300);
-						team1[3] = ScriptableObject.CreateInstance<WGCharacters>();
 						team1[3] = manager.LoadChar(r);
 						
 						team1[3].teamnum = 1;
