@@ -453,7 +453,7 @@ public class WGInterfaceBattle : WGInterface {
 		int x = 0;
 		int type = 0;
 
-		if(battleManager.action == 1){	// attack
+		if(battleManager.action == WGBattleAI.ATTACK){	// attack
 			switch(battleManager.currentChar.prof){
 			case 2:
 			case 3:
@@ -515,7 +515,7 @@ public class WGInterfaceBattle : WGInterface {
 			case 5: type = 2;break;
 			}
 		}
-		if (battleManager.action == 2) {	// aid
+		if (battleManager.action == WGBattleAI.AID) {	// aid
 			switch(battleManager.currentChar.prof){
 			case 3:
 			case 8: type = 2;x=10;break;
@@ -532,17 +532,17 @@ public class WGInterfaceBattle : WGInterface {
 
 		string soundfx = string.Empty;
 		switch(battleManager.currentChar.prof){
-		case 1:	soundfx = battleManager.action==1?"swordslash":"guard";break;
+		case 1:	soundfx = battleManager.action==WGBattleAI.ATTACK?"swordslash":"guard";break;
 		case 2:	soundfx = "axeslash";break;
-		case 3:	soundfx = battleManager.action==1?"swordslash":"heal";break;
+		case 3:	soundfx = battleManager.action==WGBattleAI.ATTACK?"swordslash":"heal";break;
 		case 4:	soundfx = "doubleswordslash";break;
-		case 5:	soundfx = battleManager.action==1?"storm":"guard";break;
-		case 6:	soundfx = battleManager.action==1?"ice":"shieldmagic";break;
-		case 7:	soundfx = battleManager.action==1?"sleep":"aidphysical";break;
-		case 8:	soundfx = battleManager.action==1?"debuff":"heal";break;
-		case 9:	soundfx = battleManager.action==1?"stun":"aidmagic";break;
+		case 5:	soundfx = battleManager.action==WGBattleAI.ATTACK?"storm":"guard";break;
+		case 6:	soundfx = battleManager.action==WGBattleAI.ATTACK?"ice":"shieldmagic";break;
+		case 7:	soundfx = battleManager.action==WGBattleAI.ATTACK?"sleep":"aidphysical";break;
+		case 8:	soundfx = battleManager.action==WGBattleAI.ATTACK?"debuff":"heal";break;
+		case 9:	soundfx = battleManager.action==WGBattleAI.ATTACK?"stun":"aidmagic";break;
 		case 10:case 13:soundfx = "sorc";break;
-		case 11:soundfx = battleManager.action==1?"arrowattack":"protect";break;
+		case 11:soundfx = battleManager.action==WGBattleAI.ATTACK?"arrowattack":"protect";break;
 		case 12:soundfx = "ninja";break;
 		}
 		if(battleManager.targetChar.block){
@@ -555,13 +555,13 @@ public class WGInterfaceBattle : WGInterface {
 			if(battleManager.targetChar.prof == 4) soundfx = "stealth";
 			battleManager.targetChar.resisted = false;
 		}
-		if(battleManager.action == 1 && battleManager.targetChar.guarded && battleManager.currentChar.dmg_type == 1){
+		if(battleManager.action == WGBattleAI.ATTACK && battleManager.targetChar.guarded && battleManager.currentChar.dmg_type == 1){
 			soundfx = "block";
 		}
-		if(battleManager.action ==1 && battleManager.targetChar.shielded && battleManager.currentChar.dmg_type == 2){
+		if(battleManager.action ==WGBattleAI.ATTACK && battleManager.targetChar.shielded && battleManager.currentChar.dmg_type == 2){
 			soundfx = "deflectmagic";
 		}
-		if(battleManager.action == 1 && battleManager.targetChar.intercepted && battleManager.currentChar.dmg_type == 3){
+		if(battleManager.action == WGBattleAI.ATTACK && battleManager.targetChar.intercepted && battleManager.currentChar.dmg_type == 3){
 			soundfx = "interceptarrow";
 		}
 		if(x== 13){
@@ -571,10 +571,10 @@ public class WGInterfaceBattle : WGInterface {
 			battleManager.PlaySfx(soundfx);
 		}
 		if(teamnum == 1){
-			if(battleManager.action == 1){
+			if(battleManager.action == WGBattleAI.ATTACK){
 				StartCoroutine(t2_interface[battleManager.currentChar.teampos].Attack(type,t1_interface[index]));
 			}
-			if(battleManager.action == 2){
+			if(battleManager.action == WGBattleAI.AID){
 				t1_interface[battleManager.currentChar.teampos].Aid(type,t1_interface[battleManager.targetChar.teampos]);
 			}
 			if(battleManager.targetChar.health > 0){
@@ -598,10 +598,10 @@ public class WGInterfaceBattle : WGInterface {
 		} else if ( teamnum == 2 ) {
 			WGInterfaceBattleChar bChar = (manager.battleMode == "Boss")? boss[index] : t2_interface[index];
 			bChar.teamnum = teamnum;
-			if(battleManager.action == 1){	// attack
+			if(battleManager.action == WGBattleAI.ATTACK){	// attack
 				StartCoroutine(t1_interface[battleManager.currentChar.teampos].Attack(type,bChar));
 			}
-			if(battleManager.action == 2){	// aid
+			if(battleManager.action == WGBattleAI.AID){	// aid
 				bChar.Aid(type,t2_interface[battleManager.targetChar.teampos]);
 			}
 			if(battleManager.targetChar.health > 0){
@@ -627,7 +627,7 @@ public class WGInterfaceBattle : WGInterface {
 	
 	public IEnumerator BorsEffects(int index, int teamnum){
 		int x = 0;
-		if(battleManager.action == 2){	// aid
+		if(battleManager.action == WGBattleAI.AID){	// aid
 			x = 2;
 		}
 		if(battleManager.targetChar.health <= 0)
@@ -757,9 +757,9 @@ public class WGInterfaceBattle : WGInterface {
 	#region delegates
 	public void OnButtonClicked(GameObject go){
 		if(go.transform.parent.GetComponent<WGInterfaceBattleChar>().teamnum == 1)
-			battleManager.selectedAction = 2;
+			battleManager.selectedAction = WGBattleAI.AID;
 		else
-			battleManager.selectedAction = 1;
+			battleManager.selectedAction = WGBattleAI.ATTACK;
 		battleManager.selectedIndex = go.transform.parent.GetComponent<WGInterfaceBattleChar>().index;
 		
 		battleManager.prompt = 1;
@@ -897,7 +897,7 @@ public class WGInterfaceBattle : WGInterface {
 	public void OnSkipClicked(GameObject go){
 		GA.API.Design.NewEvent("SceneBattle:SkipClicked");
 		GA_Queue.ForceSubmit();
-		battleManager.selectedAction = 3;
+		battleManager.selectedAction = WGBattleAI.SKIP;
 		battleManager.prompt = 1;
 	}
 
