@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class WGInterfaceHelp : WGInterface 
 {
-	int trophy_page;
+	int help_page;
 	[SerializeField]
 	GameObject[] Pages;
     [SerializeField]
@@ -41,22 +41,22 @@ public class WGInterfaceHelp : WGInterface
       {
           Pages[i].SetActiveRecursively(false);
       }
-      Pages[trophy_page].SetActiveRecursively(true);
+      Pages[help_page].SetActiveRecursively(true);
   }
 
   //Change selection
   void OnLastPageClicked (GameObject go)
   {
-    trophy_page--;
-    if(trophy_page < 0)
-      trophy_page = 14;
+    help_page--;
+    if(help_page < 0)
+      help_page = 14;
     DrawHelp();
   }
   void OnNextPageClicked (GameObject go)
   {
-    trophy_page++;
-    if(trophy_page >= 15)
-      trophy_page = 0;
+    help_page++;
+    if(help_page >= 15)
+      help_page = 0;
     DrawHelp();
   }
   //Get clicks
