@@ -825,24 +825,22 @@ public class WGInterfaceBattle : WGInterface {
 		if(resp == "SUCCESS"){
 			UnityEngine.Debug.Log (response[0]["champions"].ToString());
 			manager.UpdateOwnedChampionsOnline(response[0]["champions"]);
-			loading.IncrementBar();
 		}else{
 			GA.API.Error.NewEvent(GA_Error.SeverityType.warning, resp);
 			GA_Queue.ForceSubmit();
-			loading.IncrementBar();
 		}
+		loading.IncrementBar();
 	}
     public void GetQuestsFinished(JSONNode response){			
 		string resp = response[0]["status"].ToString().Trim(new char[]{'"'});
 		if(resp == "SUCCESS"){
 			UnityEngine.Debug.Log (response[0]["quests"].ToString());
 			manager.UpdateCurrentQuestProgressOnline(response[0]["quests"]);
-			loading.IncrementBar();
 		}else{
 			GA.API.Error.NewEvent(GA_Error.SeverityType.warning, resp);
 			GA_Queue.ForceSubmit();
-			loading.IncrementBar();
 		}
+		loading.IncrementBar();
 	}
 	
 	public void GetTrophiesFinished(JSONNode response){			
@@ -851,14 +849,13 @@ public class WGInterfaceBattle : WGInterface {
             UnityEngine.Debug.Log (response[0]["trophies"].ToString());
             UnityEngine.Debug.Log(response[0]["t_progress"].ToString());
 			manager.UpdateCurrentTrophyProgressOnline(response[0]["trophies"]);
-			loading.IncrementBar();
 		}
 		else
 		{
 			GA.API.Error.NewEvent(GA_Error.SeverityType.warning, resp);
 			GA_Queue.ForceSubmit();
-			loading.IncrementBar();
 		}
+		loading.IncrementBar();
 	}
 	
 	public void GetAmuletsFinished(JSONNode response)
@@ -866,14 +863,13 @@ public class WGInterfaceBattle : WGInterface {
 		string resp = response[0]["status"].ToString().Trim(new char[]{'"'});
 		if(resp == "SUCCESS"){
 			manager.UpdateAmuletsOnline(response[0]["amulets"]);
-			loading.IncrementBar();
 		}
 		else
 		{
 			GA.API.Error.NewEvent(GA_Error.SeverityType.warning, resp);
 			GA_Queue.ForceSubmit();
-			loading.IncrementBar();
 		}
+		loading.IncrementBar();
 	}
 	
 	public void LoadMap(){
